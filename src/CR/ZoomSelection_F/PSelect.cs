@@ -27,23 +27,31 @@ namespace GaldaFen.CR.ZoomSelection_F
         /// </summary>
         public static string Cat { get; set; }
 
-        public PSelect()
+        // The document and pick list of the window that opened this one. Picks are added to
+        // PIDS, which that window merges when this one closes.
+        private Autodesk.Revit.UI.UIDocument uidoc;
+        private Document doc;
+        private List<Element> PIDS;
+
+        public PSelect(System.Windows.Forms.Form owner, Autodesk.Revit.UI.UIDocument uidoc, List<Element> pids)
         {
             InitializeComponent();
+            this.uidoc = uidoc;
+            doc = uidoc.Document;
+            PIDS = pids;
             this.Width = 230;
             this.Height = 222;
             StartPosition = FormStartPosition.Manual;
-            // A form named "ViewSelect" must already be open, because this window opens at its
-            // position.
-            Location = Application.OpenForms["ViewSelect"].Location;
+            // This window opens at the position of the window that opened it.
+            Location = owner.Location;
         }
 
         /// <summary>
-        /// Lists only model categories of ViewSelect.doc that allow bound parameters.
+        /// Lists only model categories of doc that allow bound parameters.
         /// </summary>
         public List<Category> Cats()
         {
-            Categories cs = ViewSelect.doc.Settings.Categories;
+            Categories cs = doc.Settings.Categories;
             var cs1 = new List<Category>();
             foreach (Category item in cs)
                 if (item.AllowsBoundParameters && item.CategoryType == Autodesk.Revit.DB.CategoryType.Model)
@@ -98,15 +106,15 @@ namespace GaldaFen.CR.ZoomSelection_F
                     {
                         if (Cat != null)
                         {
-                            var r = ViewSelect.uidoc.Selection.PickObject(ObjectType.Element, new SF(), "Select Element(s) then Press Esc");
-                            var e1 = ViewSelect.doc.GetElement(r.ElementId);
-                            ViewSelect.PIDS.Add(e1);
+                            var r = uidoc.Selection.PickObject(ObjectType.Element, new SF(), "Select Element(s) then Press Esc");
+                            var e1 = doc.GetElement(r.ElementId);
+                            PIDS.Add(e1);
                         }
                         else
                         {
-                            var r = ViewSelect.uidoc.Selection.PickObject(ObjectType.Element, "Select Element(s) then Press Esc");
-                            var e1 = ViewSelect.doc.GetElement(r.ElementId);
-                            ViewSelect.PIDS.Add(e1);
+                            var r = uidoc.Selection.PickObject(ObjectType.Element, "Select Element(s) then Press Esc");
+                            var e1 = doc.GetElement(r.ElementId);
+                            PIDS.Add(e1);
                         }
                     }
                     catch (Exception)
@@ -132,12 +140,12 @@ namespace GaldaFen.CR.ZoomSelection_F
                 {
                     try
                     {
-                        var r = ViewSelect.uidoc.Selection.PickObject(ObjectType.LinkedElement, "Select Linked Element(s) then Press Esc");
+                        var r = uidoc.Selection.PickObject(ObjectType.LinkedElement, "Select Linked Element(s) then Press Esc");
                         // The reference's ElementId is the link instance in the host document, and
                         // LinkedElementId is the element inside the linked document. The element
                         // added here therefore belongs to the linked document, not to doc.
-                        var e1 = (ViewSelect.doc.GetElement(r.ElementId) as RevitLinkInstance).GetLinkDocument().GetElement(r.LinkedElementId);
-                        ViewSelect.PIDS.Add(e1);
+                        var e1 = (doc.GetElement(r.ElementId) as RevitLinkInstance).GetLinkDocument().GetElement(r.LinkedElementId);
+                        PIDS.Add(e1);
                     }
                     catch (Exception)
                     {
@@ -158,13 +166,13 @@ namespace GaldaFen.CR.ZoomSelection_F
                 // Cancelling the rectangle throws. The exception is caught, and nothing is added.
                 if (Cat != null)
                 {
-                    var r = ViewSelect.uidoc.Selection.PickElementsByRectangle(new SF(), "Select Element(s) then Press Esc").ToList();
-                    ViewSelect.PIDS.AddRange(r);
+                    var r = uidoc.Selection.PickElementsByRectangle(new SF(), "Select Element(s) then Press Esc").ToList();
+                    PIDS.AddRange(r);
                 }
                 else
                 {
-                    var r = ViewSelect.uidoc.Selection.PickElementsByRectangle("Select Element(s) then Press Esc").ToList();
-                    ViewSelect.PIDS.AddRange(r);
+                    var r = uidoc.Selection.PickElementsByRectangle("Select Element(s) then Press Esc").ToList();
+                    PIDS.AddRange(r);
                 }
             }
             catch (Exception)
@@ -175,16 +183,16 @@ namespace GaldaFen.CR.ZoomSelection_F
 
         private void button5_Click(object sender, EventArgs e)
         {
-            var r = ViewSelect.uidoc.Selection.GetElementIds().Select(x => ViewSelect.doc.GetElement(x)).ToList();
+            var r = uidoc.Selection.GetElementIds().Select(x => doc.GetElement(x)).ToList();
             if (Cat != null)
             {
                 // This compares against the category name, the same way SF does.
                 var r1 = r.Where(x => x.Category.Name == Cat).ToList();
-                ViewSelect.PIDS.AddRange(r1);
+                PIDS.AddRange(r1);
             }
             else
             {
-                ViewSelect.PIDS.AddRange(r);
+                PIDS.AddRange(r);
             }
             Cat = null;
             Close();

@@ -105,7 +105,7 @@ public class ViewSelect : Form, IExternalCommand
 
     private void button11_Click(object sender, EventArgs e)
     {
-        var f = new Select();
+        var f = new Select(this, doc, Filtered, Out);
         f.FormClosed += Select_FormClosed;
         f.Show();
     }
@@ -250,7 +250,7 @@ public class ViewSelect : Form, IExternalCommand
 
     private void button8_Click_1(object sender, EventArgs e)
     {
-        var f = new PSelect();
+        var f = new PSelect(this, uidoc, PIDS);
         f.FormClosed += PSelect_FormClosed;
         f.Show();
     }
@@ -361,7 +361,7 @@ public class ViewSelect : Form, IExternalCommand
 
     private void button9_Click(object sender, EventArgs e)
     {
-        var f = new IDSel();
+        var f = new IDSel(this, doc, PIDS);
         // Closing IDSel reuses the pick handler, so its results are merged through PIDS.
         f.FormClosed += PSelect_FormClosed;
         f.Show();

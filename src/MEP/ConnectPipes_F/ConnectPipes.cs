@@ -64,9 +64,9 @@ namespace GaldaFen.MEP.ConnectPipes_F
 
                     if (connectors.Count == 2)
                     {
-                        // Translation from the second connector to the first; it is applied to the
-                        // first pipe, not the second.
-                        XYZ t = p1 - p2;
+                        // Translation from the first connector to the second; it is applied to the
+                        // first pipe, so its end lands on the second pipe's end.
+                        XYZ t = p2 - p1;
 
                         // The owner of the first connector is the element that gets moved.
                         Element el = doc.GetElement(((MEPCurve)connectors[0].Owner).Id);

@@ -12,7 +12,7 @@ namespace GaldaFen.STR.JoinIntersect_F
         public bool AllowElement(Element elem)
         {
             if(elem.Category.Name == "Walls" || elem.Category.Name == "Floors" || elem.Category.Name == "Ceilings" ||
-                elem.Category.Name == "Columns" || elem.Category.Name == "StructuralColumns" || elem.Category.Name == "StructuralFoundation" || elem.Category.Name == "StructuralFraming")
+                elem.Category.Name == "Columns" || elem.Category.Name == "Structural Columns" || elem.Category.Name == "Structural Foundations" || elem.Category.Name == "Structural Framing")
             {
                 return true;
             }

@@ -9,6 +9,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
+using GaldaFen.CR.ZoomSelection_F;
 
 namespace GaldaFen.VALRALIN.CopyP_F
 {
@@ -108,7 +109,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
         private void button1_Click(object sender, EventArgs e)
         {
 
-            Select nwFrm = new Select();
+            Select nwFrm = new Select(this, doc, Filtered, Out);
 
             nwFrm.FormClosed += new FormClosedEventHandler(Select_FormClosed);
             nwFrm.Show();
@@ -270,7 +271,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
                 button1.Enabled = false;
                 button3.Enabled = false;
                 Load.Enabled = false;
-                RevCopy frm = new RevCopy();
+                RevCopy frm = new RevCopy(IDS, DataListOut);
                 frm.Location = this.Location;
 
                 textBox1.Enabled = true;
@@ -568,7 +569,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
 
         private void button5_Click(object sender, EventArgs e)
         {
-            IDSel nwFrm = new IDSel();
+            IDSel nwFrm = new IDSel(this, doc, PIDS);
 
             // The ID selection window shares the closing handler of the pick window, so both feed
             // their results through PIDS into PFilt.
@@ -578,7 +579,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
 
         private void button4_Click(object sender, EventArgs e)
         {
-            PSelect nwFrm = new PSelect();
+            PSelect nwFrm = new PSelect(this, uidoc, PIDS);
 
             nwFrm.FormClosed += new FormClosedEventHandler(PSelect_FormClosed);
             nwFrm.Show();

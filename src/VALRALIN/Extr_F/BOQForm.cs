@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GaldaFen.VALRALIN.Extr_F;
+using GaldaFen.CR.ZoomSelection_F;
 
 namespace GaldaFen.VALRALIN.Extr_F
 {
@@ -119,7 +120,7 @@ namespace GaldaFen.VALRALIN.Extr_F
         {
             // The picker is modeless, so its result is merged in FormClosed rather than after
             // Show.
-            GaldaFen.VALRALIN.Extr_F.Select slctform = new GaldaFen.VALRALIN.Extr_F.Select();
+            GaldaFen.CR.ZoomSelection_F.Select slctform = new GaldaFen.CR.ZoomSelection_F.Select(this, doc, Filtered, Out);
             slctform.FormClosed += Select_FormClosed;
             slctform.Show();
         }
@@ -266,7 +267,7 @@ namespace GaldaFen.VALRALIN.Extr_F
         {
             // Picking stops here: Filter Select, Clear and Load Data are locked, and the parameter
             // controls are unlocked.
-            RevCopy CopyForm = new RevCopy();
+            RevCopy CopyForm = new RevCopy(IDS, DataListOut);
             CopyForm.Location = Location;
             button2.Enabled = false;
             button3.Enabled = false;
@@ -459,14 +460,14 @@ namespace GaldaFen.VALRALIN.Extr_F
         private void button9_Click(object sender, EventArgs e)
         {
             // ID and pick selection share one close handler and both feed PIDS.
-            GaldaFen.VALRALIN.Extr_F.IDSel slctform = new GaldaFen.VALRALIN.Extr_F.IDSel();
+            GaldaFen.CR.ZoomSelection_F.IDSel slctform = new GaldaFen.CR.ZoomSelection_F.IDSel(this, doc, PIDS);
             slctform.FormClosed += PSelect_FormClosed;
             slctform.Show();
         }
         // Pick selection
         private void button4_Click(object sender, EventArgs e)
         {
-            GaldaFen.VALRALIN.Extr_F.PSelect slctform = new GaldaFen.VALRALIN.Extr_F.PSelect();
+            GaldaFen.CR.ZoomSelection_F.PSelect slctform = new GaldaFen.CR.ZoomSelection_F.PSelect(this, uidoc, PIDS);
             slctform.FormClosed += PSelect_FormClosed;
             slctform.Show();
         }
@@ -721,6 +722,7 @@ namespace GaldaFen.VALRALIN.Extr_F
             this.UserD.Size = new System.Drawing.Size(87, 17);
             this.UserD.TabIndex = 10;
             this.UserD.Text = "User Defined";
+            this.UserD.CheckedChanged += new System.EventHandler(this.UserD_CheckedChanged);
             this.UserD.UseVisualStyleBackColor = true;
             // 
             // Shared

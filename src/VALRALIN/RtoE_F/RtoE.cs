@@ -1,6 +1,5 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using OfficeOpenXml;
@@ -12,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Policy;
 using System.Windows.Forms;
-using Autodesk.Revit.UI.Events;
 using System.Security.Cryptography;
 
 namespace GaldaFen.VALRALIN.RtoE_F
@@ -282,7 +280,7 @@ namespace GaldaFen.VALRALIN.RtoE_F
         /// Returns the string value when it is non-empty, otherwise the formatted display value. A
         /// null parameter gives "".
         /// </summary>
-        public string GetVal(Parameter P)
+        public static string GetVal(Parameter P)
         {
             if(P != null)
             {

@@ -1,0 +1,60 @@
+using System;
+using Autodesk.Revit.DB;
+
+namespace GaldaFen.VALRALIN.CopyP_F
+{
+    /// <summary>
+    /// Never shown: building it writes the values. L1 and L2 must be set first.
+    /// </summary>
+    public class ParCopy : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// L1 is the source parameter, or null when the typed value CopyP.Val is copied. L2 is the
+        /// target parameter.
+        /// </summary>
+        public static DataEx L1 { get; set; }
+        public static DataEx L2 { get; set; }
+
+        /// <summary>
+        /// For each gathered element, its target (its own or its type's, as L2's kind says) gets
+        /// the text of its source (its own or its type's, as L1's kind says). An element lacking
+        /// either parameter is skipped, and so is a parameter that refuses the value, such as one
+        /// in a linked document. A type target shared by several elements ends with the value of
+        /// the last of them.
+        /// </summary>
+        public ParCopy()
+        {
+            using (Transaction T1 = new Transaction(CopyP.doc, "Copy Parameters"))
+            {
+                T1.Start();
+                foreach (Element El in CopyP.IDS)
+                {
+                    Parameter Target = L2.GetPar(El);
+                    if (Target == null)
+                    {
+                        continue;
+                    }
+                    string Value = CopyP.Val;
+                    if (L1 != null)
+                    {
+                        Parameter Source = L1.GetPar(El);
+                        if (Source == null)
+                        {
+                            continue;
+                        }
+                        Value = RtoE_F.RtoE.GetVal(Source);
+                    }
+                    try
+                    {
+                        Target.Set(Value);
+                    }
+                    catch (Exception)
+                    {
+
+                    }
+                }
+                T1.Commit();
+            }
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.UI;
+using Xunit;
+
+namespace GaldaFen.Tests
+{
+    public class MepTests
+    {
+        private const string TwoEnds = "{picks: [{element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}]}";
+
+        [Fact]
+        public void ConnectToMovesTheSecondPartOntoTheFirstAndJoinsThem()
+        {
+            var s = Support.Load("mep.json", TwoEnds);
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
+            var report = s.Report();
+            Assert.Contains("curve (3000, 0, 3000) - (6000, 0, 3000)", report);
+            Assert.Contains("connector 1 End Round at (3000, 0, 3000) facing (1, 0, 0): joined to [102] connector 0", report);
+        }
+
+        [Fact]
+        public void ConnectToLeavesPartsAlreadyJoinedAndEscAsTheyAre()
+        {
+            var s = Support.Load("mep.json", "{picks: [{element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}, {element: 101, point: [3000, 0, 3000]}, {element: 102, point: [3000, 0, 3000]}, 'esc']}");
+            s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo");
+            var joined = s.Model();
+            Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
+            Assert.Equal(joined, s.Model());
+        }
+
+        [Fact]
+        public void DisconnectFromBreaksTheJointAndRefusesUnjoinedParts()
+        {
+            var s = Support.Load("mep.json", "{picks: [{element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}, {element: 101, point: [3000, 0, 3000]}, {element: 102, point: [3000, 0, 3000]}, {element: 101, point: [3000, 0, 3000]}, {element: 102, point: [3000, 0, 3000]}]}");
+            s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.DisconnectFrom_F.DisconnectFrom"));
+            Assert.Contains("connector 1 End Round at (3000, 0, 3000) facing (1, 0, 0): free", s.Report());
+            Assert.Contains("curve (3000, 0, 3000) - (6000, 0, 3000)", s.Report());
+            Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.DisconnectFrom_F.DisconnectFrom"));
+        }
+
+        [Fact]
+        public void ConnectByLinesUpTheSecondEndAndBridgesWithTheTemplatesTypeAndLevel()
+        {
+            var s = Support.Load("mep.json", "{picks: [{element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}, {element: 103}]}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectBy_F.ConnectPipes"));
+            Assert.Contains("curve (4000, 0, 3000) - (7000, 0, 3000)", s.Report());
+            var bridge = s.All<Pipe>().Single(p => p.Id.IntegerValue > 108);
+            Assert.Equal(22, bridge.GetTypeId().IntegerValue);
+            Assert.Equal(11, bridge.ReferenceLevel.Id.IntegerValue);
+            Assert.Equal(1000, bridge.Mm("Length"));
+            var ends = bridge.ConnectorManager.Connectors.Cast<Connector>().ToList();
+            Assert.All(ends, c => Assert.Single(c.AllRefs.Cast<Connector>().Where(r => r.Owner.Id != bridge.Id)));
+        }
+
+        [Fact]
+        public void ConnectByWithATemplateThatIsNeitherPipeNorDuctUndoesTheMove()
+        {
+            var s = Support.Load("mep.json", "{picks: [{element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}, {element: 108}]}");
+            var before = s.Model();
+            Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ConnectBy_F.ConnectPipes"));
+            Assert.Equal(before, s.Model());
+        }
+
+        [Fact]
+        public void ConnectPipesMovesTheFirstPipeOntoTheSecondAndJoinsThem()
+        {
+            // The duct fitting is no pipe: the filter refuses that click.
+            var s = Support.Load("mep.json", "{picks: [{element: 105}, {element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}]}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectPipes_F.ConnectPipes"));
+            var report = s.Report();
+            Assert.Contains("curve (1000, 500, 3000) - (4000, 500, 3000)", report);
+            Assert.Contains("connector 1 End Round at (4000, 500, 3000) facing (1, 0, 0): joined to [102] connector 0", report);
+        }
+
+        [Fact]
+        public void MatchCurveGivesEachTargetTheSourcesLevelAndOffset()
+        {
+            var s = Support.Load("mep.json", "{picks: [{element: 101}, {element: 103}, {element: 107}, {element: 104}, 'esc']}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.MatchCurve_F.MatchCurve"));
+            foreach (var id in new[] { 103, 104 })
+            {
+                var curve = (MEPCurve)s.El(id);
+                Assert.Equal(10, curve.ReferenceLevel.Id.IntegerValue);
+                Assert.Equal(3000, System.Math.Round(curve.LevelOffset * 304.8, 1));
+            }
+        }
+
+        [Fact]
+        public void ChangeAshraeSetsTheLossCoefficientOfEachPickedDuctFitting()
+        {
+            var s = Support.Load("mep.json", "{steps: [{form: 'ASHForm', control: 'textBox1', action: 'text', value: '0.35'}, {form: 'ASHForm', control: 'button1', action: 'click'}], picks: [{element: 105}, {element: 104}, {element: 106}, 'esc']}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ASH_F.ASH"));
+            Assert.Equal(0.35, s.El(105).LookupParameter("Loss Coefficient").AsDouble());
+            Assert.Equal(0.35, s.El(106).LookupParameter("Loss Coefficient").AsDouble());
+        }
+
+        [Fact]
+        public void ChangeAshraeWithAnEmptyBoxChangesNothing()
+        {
+            var s = Support.Load("mep.json", "{steps: [{form: 'ASHForm', control: 'button1', action: 'click'}], picks: [{element: 105}, 'esc']}");
+            Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ASH_F.ASH"));
+            Assert.Equal(0.2, s.El(105).LookupParameter("Loss Coefficient").AsDouble());
+        }
+    }
+}
