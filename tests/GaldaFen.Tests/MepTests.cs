@@ -106,5 +106,41 @@ namespace GaldaFen.Tests
             Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ASH_F.ASH"));
             Assert.Equal(0.2, s.El(105).LookupParameter("Loss Coefficient").AsDouble());
         }
+        private const string SplitCopper = "{form: 'SplitByFormmini', control: 'PT', action: 'select', value: 'Copper'}, {form: 'SplitByFormmini', control: 'Split', action: 'click'}";
+
+        [Fact]
+        public void SplitterCutsPipesOfTheChosenTypeIntoPipeLengthsJoinedByUnions()
+        {
+            var s = Support.Load("mep.json", "{picks: [{rectangle: [103, 101]}], steps: [" + SplitCopper + ", {form: 'SplitByFormmini', control: 'Close', action: 'click'}]}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.Split_F.SplitByFormmini"));
+            Assert.Equal(new[] { 3000.0, 6000, 6000 }, s.All<Pipe>().Where(p => p.GetTypeId().IntegerValue == 22).Select(p => p.Mm("Length")).OrderBy(x => x));
+            Assert.Equal(3000, s.El(101).Mm("Length"));
+            var unions = s.All<FamilyInstance>().Where(f => (f.MEPModel as MechanicalFitting)?.PartType == PartType.Union).ToList();
+            Assert.Equal(2, unions.Count);
+            Assert.All(unions.SelectMany(u => u.MEPModel.ConnectorManager.Connectors.Cast<Connector>()), c => Assert.NotEmpty(c.AllRefs));
+        }
+
+        [Fact]
+        public void SplitterMoveReSpacesTheUnionsOfASplitRunToANewPipeLength()
+        {
+            var s = Support.Load("mep.json", "{picks: [{rectangle: [103]}, {element: 103}], steps: [" + SplitCopper + ", {form: 'SplitByFormmini', control: 'TBPMAX', action: 'text', value: '5000'}, {form: 'SplitByFormmini', control: 'Move', action: 'click'}, {form: 'SplitByFormmini', control: 'Close', action: 'click'}]}");
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.Split_F.SplitByFormmini"));
+            Assert.Equal(new[] { 5000.0, 5000, 5000 }, s.All<Pipe>().Where(p => p.GetTypeId().IntegerValue == 22).Select(p => p.Mm("Length")));
+        }
+
+        [Fact]
+        public void SplitterLengthBoxesTakeDigitsOnly()
+        {
+            var handler = typeof(GaldaFen.MEP.Split_F.SplitByFormmini).GetMethod("textboxNumberic_KeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            using (var form = new GaldaFen.MEP.Split_F.SplitByFormmini())
+            {
+                foreach (var key in new[] { '7', '\b', 'a', '.', '-' })
+                {
+                    var press = new System.Windows.Forms.KeyPressEventArgs(key);
+                    handler.Invoke(form, new object[] { null, press });
+                    Assert.Equal(!char.IsDigit(key) && key != '\b', press.Handled);
+                }
+            }
+        }
     }
 }

@@ -24,6 +24,23 @@ namespace GaldaFen.Tests
         /// <summary>The model as the runner prints it, less the list of transactions.</summary>
         public static string Model(this Session s) => string.Join("\n", s.Report().Split('\n').Where(l => !l.StartsWith("Transactions:")));
 
+        /// <summary>What the host's dialogs showed (TaskDialog writes to standard output) while f ran.</summary>
+        public static string Shown(System.Action f)
+        {
+            var was = System.Console.Out;
+            var shown = new StringWriter();
+            System.Console.SetOut(shown);
+            try
+            {
+                f();
+            }
+            finally
+            {
+                System.Console.SetOut(was);
+            }
+            return shown.ToString();
+        }
+
         public static Element El(this Session s, int id) => s.Document.GetElement(new ElementId(id));
 
         public static List<T> All<T>(this Session s) where T : Element => new FilteredElementCollector(s.Document).OfClass(typeof(T)).Cast<T>().ToList();
