@@ -24,15 +24,15 @@ namespace GaldaFen.Tests
         /// <summary>The model as the runner prints it, less the list of transactions.</summary>
         public static string Model(this Session s) => string.Join("\n", s.Report().Split('\n').Where(l => !l.StartsWith("Transactions:")));
 
-        /// <summary>What the host's dialogs showed (TaskDialog writes to standard output) while f ran.</summary>
-        public static string Shown(System.Action f)
+        /// <summary>What the host's dialogs showed (TaskDialog writes to standard output) during a run.</summary>
+        public static string Shown(System.Func<Autodesk.Revit.UI.Result> run, out Autodesk.Revit.UI.Result result)
         {
             var was = System.Console.Out;
             var shown = new StringWriter();
             System.Console.SetOut(shown);
             try
             {
-                f();
+                result = run();
             }
             finally
             {

@@ -49,8 +49,7 @@ namespace GaldaFen.Tests
         public void CreatedByShowsTheAuthorDialog()
         {
             var s = Support.Load("str.json");
-            var result = Result.Failed;
-            Assert.Contains("TaskDialog \"Created By\": This Effort is just to help", Support.Shown(() => result = s.Run("GaldaFen.ID")));
+            Assert.Contains("TaskDialog \"Created By\": This Effort is just to help", Support.Shown(() => s.Run("GaldaFen.ID"), out var result));
             Assert.Equal(Result.Succeeded, result);
         }
 
@@ -58,8 +57,7 @@ namespace GaldaFen.Tests
         public void JoinIntersectsJoinsEachTouchingUnjoinedPairThinnerFloorFirst()
         {
             var s = Support.Load("str.json");
-            var result = Result.Failed;
-            Assert.Contains("Number of Joints Done is 2", Support.Shown(() => result = s.Run("GaldaFen.STR.JoinIntersect_F.JoinIntersect")));
+            Assert.Contains("Number of Joints Done is 2", Support.Shown(() => s.Run("GaldaFen.STR.JoinIntersect_F.JoinIntersect"), out var result));
             Assert.Equal(Result.Succeeded, result);
             Assert.Contains("Joined geometry: [201]+[202], [201]+[204], [203]+[202]", s.Report());
         }

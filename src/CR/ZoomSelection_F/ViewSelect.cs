@@ -95,12 +95,14 @@ public class ViewSelect : Form, IExternalCommand
         // until the form closes, and then they are re-enabled.
         commandData.Application.GetRibbonPanels("ToolBox")
                    .ForEach(x => x.Enabled = false);
-        var context = new ApplicationContext(new ViewSelect(commandData));
+        var form    = new ViewSelect(commandData);
+        var context = new ApplicationContext(form);
         System.Windows.Forms.Application.Run(context);
         context.ExitThread();
         commandData.Application.GetRibbonPanels("ToolBox")
                    .ForEach(x => x.Enabled = true);
-        return r;
+        // The window's handlers set its own r.
+        return form.r;
     }
 
     private void button11_Click(object sender, EventArgs e)

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Autodesk.Revit.DB;
+using GaldaFen.VALRALIN;
+using GaldaFen.VALRALIN.RtoE_F;
+using OfficeOpenXml;
+using RevitHost;
+using Xunit;
+
+namespace GaldaFen.Tests
+{
+    /// <summary>Copy Parameters, Revit Excel, Extract Data and the Load Data they share.</summary>
+    public class DataTests : IDisposable
+    {
+        // The .xlsx files go to the Personal folder, as the code builds its path ($HOME under
+        // Mono, which reads HOME once, so it cannot be moved here): none before, none left after.
+        private static readonly string Personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        private static readonly string Sch = Personal + "/SCH#Data#Wall Schedule#.xlsx";
+        private static readonly string Boq = Personal + "/BOQ#Data#.xlsx";
+
+        public DataTests() => Dispose();
+
+        public void Dispose()
+        {
+            File.Delete(Sch);
+            File.Delete(Boq);
+        }
+
+        private static string Step(string form, string control, string action = "click", string value = null) => "{form: '" + form + "', control: '" + control + "', action: '" + action + "'" + (value == null ? "" : ", value: '" + value + "'") + "}";
+
+        private static string Gather(string ids) => string.Join(", ", Step("CopyP", "button5"), Step("IDSel", "textBox1", "text", ids), Step("IDSel", "button1"), Step("CopyP", "Load"));
+
+        private static void Sta(Action action)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                throw new Exception("On the STA thread: " + error, error);
+            }
+        }
+
+        private static List<string[]> Rows(string file)
+        {
+            using (ExcelPackage package = new ExcelPackage(new FileInfo(file)))
+            {
+                ExcelWorksheet ws = package.Workbook.Worksheets[1];
+                return Enumerable.Range(1, ws.Dimension.End.Row).Select(r => Enumerable.Range(1, ws.Dimension.End.Column).Select(c => ws.Cells[r, c].Text).ToArray()).ToList();
+            }
+        }
+
+        private static string Text(Session s, int id, string name) => s.El(id).LookupParameter(name).AsString();
+
+        [Fact]
+        public void CopyParametersCopiesTheSourceTextIntoTheTargetOfEveryGatheredElement()
+        {
+            // 103, a door, has a Mark but no Comments: it keeps its Mark.
+            var s = Support.Load("data.json", "{steps: [" + Gather("101;102;103") + ", "
+                + string.Join(", ", Step("CopyP", "IP", "check"), Step("CopyP", "UserD", "check"), Step("CopyP", "PType"), Step("CopyP", "PType", "select", "Comments"),
+                    Step("CopyP", "IP1", "check"), Step("CopyP", "BuiltIn1", "check"), Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Mark"),
+                    Step("CopyP", "Copy"), Step("CopyP", "button2")) + "]}");
+            var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.CopyP_F.CopyP"), out _);
+            Assert.DoesNotContain("fail", output);
+            Assert.DoesNotContain("threw", output);
+            Assert.Equal(new[] { "north", "south", "D1" }, new[] { 101, 102, 103 }.Select(id => Text(s, id, "Mark")));
+        }
+
+        [Fact]
+        public void CopyParametersWritesATypedValueSkipsElementsWithoutTheTargetAndOffersNoReadOnlyTarget()
+        {
+            // "x" is no id; 103 has no type, so no type parameter: it is gathered but skipped.
+            var s = Support.Load("data.json", "{steps: [" + Gather("101;x;103") + ", "
+                + string.Join(", ", Step("CopyP", "textBox1", "text", "X-7"), Step("CopyP", "TP1", "check"), Step("CopyP", "UserD1", "check"),
+                    Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Type Note"), Step("CopyP", "Copy"),
+                    Step("CopyP", "IP1", "check"), Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Phase")) + "]}");
+            var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.CopyP_F.CopyP"), out _);
+            Assert.DoesNotContain("threw", output);
+            Assert.Contains("PType1 has no item \"Phase\"", output);
+            Assert.Equal("X-7", Text(s, 20, "Type Note"));
+        }
+
+        [Fact]
+        public void RevitExcelWritesTheActiveScheduleToAnXlsx()
+        {
+            var s = Support.Load("data.json", "{activeView: 40, steps: [" + string.Join(", ", Step("RtoE", "GetD"), Step("RtoE", "TEX"), Step("RtoE", "button2")) + "]}");
+            var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _);
+            Assert.DoesNotContain("fail", output);
+            var rows = Rows(Sch);
+            Assert.Equal(new[] { "Mark", "Comments", "Phase", "Wall Width" }, rows[0]);
+            Assert.Equal(new[] { "A1", "north", "New", "200" }, rows[1]);
+            Assert.Equal(new[] { "A2", "south", "New", "300" }, rows[2]);
+            Assert.Equal(3, rows.Count);
+        }
+
+        [Fact]
+        public void RevitExcelReadsTheEditedFileBackAndWritesTheWritableTextParameters()
+        {
+            var s = Support.Load("data.json", "{activeView: 40}");
+            Sta(() =>
+            {
+                // As the window does: Get Revit Data, Data To Excel, the program's exit, Data To Revit.
+                var form = new RtoE(s.CommandData);
+                _ = form.Handle; // F_Changed goes through Invoke
+                Action<string> click = name => typeof(RtoE).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
+                click("GetD_Click");
+                click("TEX_Click");
+                using (var package = new ExcelPackage(new FileInfo(Sch)))
+                {
+                    var ws = package.Workbook.Worksheets[1];
+                    ws.Cells["B2"].Value = "east";
+                    ws.Cells["C2"].Value = "Old";
+                    ws.Cells["A3"].Value = "A9";
+                    package.Save();
+                }
+                click("F_Changed");
+                click("TR_Click");
+                form.Dispose();
+            });
+            Assert.Equal("east", Text(s, 101, "Comments"));
+            Assert.Equal("A9", Text(s, 102, "Mark"));
+            Assert.Equal("New", Text(s, 101, "Phase"));
+            Assert.Equal("south", Text(s, 102, "Comments"));
+            Assert.False(File.Exists(Sch));
+        }
+
+        [Fact]
+        public void RevitExcelLeavesGetRevitDataDisabledWhenTheActiveViewIsNoSchedule()
+        {
+            var s = Support.Load("data.json", "{steps: [" + Step("RtoE", "GetD") + "]}");
+            Assert.Contains("GetD is disabled", Support.Shown(() => s.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _));
+        }
+
+        [Fact]
+        public void ExtractDataWritesOneRowPerElementWithTheParametersInListOrder()
+        {
+            var s = Support.Load("data.json", "{steps: [" + string.Join(", ", Step("BOQForm", "button9"), Step("IDSel", "textBox1", "text", "101;102"), Step("IDSel", "button1"),
+                Step("BOQForm", "Loader"), Step("BOQForm", "IP", "check"), Step("BOQForm", "UserD", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Comments"), Step("BOQForm", "Add"),
+                Step("BOQForm", "TP", "check"), Step("BOQForm", "Shared", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Fire Rating"), Step("BOQForm", "Add"),
+                Step("BOQForm", "IP", "check"), Step("BOQForm", "BuiltIn", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Mark"), Step("BOQForm", "Add"),
+                Step("BOQForm", "ParList", "select", "Fire Rating"), Step("BOQForm", "Up"), Step("BOQForm", "ParList", "select", "Comments"), Step("BOQForm", "Down"),
+                Step("BOQForm", "button1"), Step("BOQForm", "Close")) + "]}");
+            var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.Extr_F.BOQForm"), out _);
+            Assert.DoesNotContain("fail", output);
+            Assert.DoesNotContain("threw", output);
+            var rows = Rows(Boq);
+            Assert.Equal(new[] { "Fire Rating", "Mark", "Comments" }, rows[0]);
+            Assert.Equal(new[] { "EI60", "A1", "north" }, rows[1]);
+            Assert.Equal(new[] { "EI60", "A2", "south" }, rows[2]);
+            Assert.Equal(3, rows.Count);
+        }
+
+        [Fact]
+        public void LoadDataSortsParametersIntoSharedBuiltInAndUserKindsOfInstancesAndTypes()
+        {
+            var s = Support.Load("data.json");
+            // A stale entry goes; 103 has no type; the two walls' one type is read once.
+            var data = new List<DataEx> { new DataEx { SetName = "stale" } };
+            Sta(() => new RevCopy(new[] { 101, 102, 103 }.Select(s.El).ToList(), data));
+            Assert.Equal(new[] { "1 Tag 2", "2 Mark 3", "3 Comments 2", "3 Phase 2", "3 Width 2", "4 Fire Rating 1", "5 Type Mark 1", "6 Type Note 1" },
+                data.Select(d => d.Type + " " + d.SetName + " " + d.NParameterL.Count).OrderBy(x => x, StringComparer.Ordinal));
+            Assert.Equal(20, data.Single(d => d.SetName == "Fire Rating").GetPar(s.El(102)).Element.Id.IntegerValue);
+        }
+    }
+}
