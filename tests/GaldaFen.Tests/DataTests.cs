@@ -30,9 +30,7 @@ namespace GaldaFen.Tests
             File.Delete(Boq);
         }
 
-        private static string Step(string form, string control, string action = "click", string value = null) => "{form: '" + form + "', control: '" + control + "', action: '" + action + "'" + (value == null ? "" : ", value: '" + value + "'") + "}";
-
-        private static string Gather(string ids) => string.Join(", ", Step("CopyP", "button5"), Step("IDSel", "textBox1", "text", ids), Step("IDSel", "button1"), Step("CopyP", "Load"));
+        private static string[] Gather(string ids, params string[] then) => new[] { "CopyP button5 click", "IDSel textBox1 text " + ids, "IDSel button1 click", "CopyP Load click" }.Concat(then).ToArray();
 
         private static void Sta(Action action)
         {
@@ -62,10 +60,9 @@ namespace GaldaFen.Tests
         public void CopyParametersCopiesTheSourceTextIntoTheTargetOfEveryGatheredElement()
         {
             // 103, a door, has a Mark but no Comments: it keeps its Mark.
-            var s = Support.Load("data.json", "{steps: [" + Gather("101;102;103") + ", "
-                + string.Join(", ", Step("CopyP", "IP", "check"), Step("CopyP", "UserD", "check"), Step("CopyP", "PType"), Step("CopyP", "PType", "select", "Comments"),
-                    Step("CopyP", "IP1", "check"), Step("CopyP", "BuiltIn1", "check"), Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Mark"),
-                    Step("CopyP", "Copy"), Step("CopyP", "button2")) + "]}");
+            var s = Support.Load("data.json", Support.Steps(Gather("101;102;103", "CopyP IP check", "CopyP UserD check", "CopyP PType click", "CopyP PType select Comments",
+                    "CopyP IP1 check", "CopyP BuiltIn1 check", "CopyP PType1 click", "CopyP PType1 select Mark",
+                    "CopyP Copy click", "CopyP button2 click")));
             var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.CopyP_F.CopyP"), out _);
             Assert.DoesNotContain("fail", output);
             Assert.DoesNotContain("threw", output);
@@ -76,10 +73,9 @@ namespace GaldaFen.Tests
         public void CopyParametersWritesATypedValueSkipsElementsWithoutTheTargetAndOffersNoReadOnlyTarget()
         {
             // "x" is no id; 103 has no type, so no type parameter: it is gathered but skipped.
-            var s = Support.Load("data.json", "{steps: [" + Gather("101;x;103") + ", "
-                + string.Join(", ", Step("CopyP", "textBox1", "text", "X-7"), Step("CopyP", "TP1", "check"), Step("CopyP", "UserD1", "check"),
-                    Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Type Note"), Step("CopyP", "Copy"),
-                    Step("CopyP", "IP1", "check"), Step("CopyP", "PType1"), Step("CopyP", "PType1", "select", "Phase")) + "]}");
+            var s = Support.Load("data.json", Support.Steps(Gather("101;x;103", "CopyP textBox1 text X-7", "CopyP TP1 check", "CopyP UserD1 check",
+                    "CopyP PType1 click", "CopyP PType1 select Type Note", "CopyP Copy click",
+                    "CopyP IP1 check", "CopyP PType1 click", "CopyP PType1 select Phase")));
             var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.CopyP_F.CopyP"), out _);
             Assert.DoesNotContain("threw", output);
             Assert.Contains("PType1 has no item \"Phase\"", output);
@@ -89,7 +85,7 @@ namespace GaldaFen.Tests
         [Fact]
         public void RevitExcelWritesTheActiveScheduleToAnXlsx()
         {
-            var s = Support.Load("data.json", "{activeView: 40, steps: [" + string.Join(", ", Step("RtoE", "GetD"), Step("RtoE", "TEX"), Step("RtoE", "button2")) + "]}");
+            var s = Support.Load("data.json", "{activeView: 40, " + Support.Steps("RtoE GetD click", "RtoE TEX click", "RtoE button2 click").Substring(1));
             var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _);
             Assert.DoesNotContain("fail", output);
             var rows = Rows(Sch);
@@ -133,19 +129,19 @@ namespace GaldaFen.Tests
         [Fact]
         public void RevitExcelLeavesGetRevitDataDisabledWhenTheActiveViewIsNoSchedule()
         {
-            var s = Support.Load("data.json", "{steps: [" + Step("RtoE", "GetD") + "]}");
+            var s = Support.Load("data.json", Support.Steps("RtoE GetD click"));
             Assert.Contains("GetD is disabled", Support.Shown(() => s.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _));
         }
 
         [Fact]
         public void ExtractDataWritesOneRowPerElementWithTheParametersInListOrder()
         {
-            var s = Support.Load("data.json", "{steps: [" + string.Join(", ", Step("BOQForm", "button9"), Step("IDSel", "textBox1", "text", "101;102"), Step("IDSel", "button1"),
-                Step("BOQForm", "Loader"), Step("BOQForm", "IP", "check"), Step("BOQForm", "UserD", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Comments"), Step("BOQForm", "Add"),
-                Step("BOQForm", "TP", "check"), Step("BOQForm", "Shared", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Fire Rating"), Step("BOQForm", "Add"),
-                Step("BOQForm", "IP", "check"), Step("BOQForm", "BuiltIn", "check"), Step("BOQForm", "PType"), Step("BOQForm", "PType", "select", "Mark"), Step("BOQForm", "Add"),
-                Step("BOQForm", "ParList", "select", "Fire Rating"), Step("BOQForm", "Up"), Step("BOQForm", "ParList", "select", "Comments"), Step("BOQForm", "Down"),
-                Step("BOQForm", "button1"), Step("BOQForm", "Close")) + "]}");
+            var s = Support.Load("data.json", Support.Steps("BOQForm button9 click", "IDSel textBox1 text 101;102", "IDSel button1 click",
+                "BOQForm Loader click", "BOQForm IP check", "BOQForm UserD check", "BOQForm PType click", "BOQForm PType select Comments", "BOQForm Add click",
+                "BOQForm TP check", "BOQForm Shared check", "BOQForm PType click", "BOQForm PType select Fire Rating", "BOQForm Add click",
+                "BOQForm IP check", "BOQForm BuiltIn check", "BOQForm PType click", "BOQForm PType select Mark", "BOQForm Add click",
+                "BOQForm ParList select Fire Rating", "BOQForm Up click", "BOQForm ParList select Comments", "BOQForm Down click",
+                "BOQForm button1 click", "BOQForm Close click"));
             var output = Support.Shown(() => s.Run("GaldaFen.VALRALIN.Extr_F.BOQForm"), out _);
             Assert.DoesNotContain("fail", output);
             Assert.DoesNotContain("threw", output);

@@ -15,7 +15,7 @@ namespace GaldaFen.Tests
         public void CopyParametersFilterSelectAddsAndRemovesByDocumentAndCategory()
         {
             // Host 101, 102 are walls and 103 furniture; in the link "Arch", 101 is furniture.
-            var s = Support.Load("view.json", Steps("CopyP button1 click",
+            var s = Support.Load("view.json", Support.Steps("CopyP button1 click",
                 "Select comboBox2 select Walls", "Select button1 click", "Select comboBox2 select Furniture", "Select button1 click",
                 "Select comboBox1 select Arch", "Select comboBox2 select Furniture", "Select button1 click",
                 "Select comboBox1 select Host", "Select comboBox2 select Walls", "Select button2 click",
@@ -28,7 +28,7 @@ namespace GaldaFen.Tests
         public void ExtractDataIdSelectTakesTheIdsOfTheChosenDocumentAndSkipsBadOnes()
         {
             // "x" is no number; 103 is no element of the link.
-            var s = Support.Load("view.json", Steps("BOQForm button9 click", "IDSel textBox1 text 103;x", "IDSel button1 click",
+            var s = Support.Load("view.json", Support.Steps("BOQForm button9 click", "IDSel textBox1 text 103;x", "IDSel button1 click",
                 "BOQForm button9 click", "IDSel comboBox1 select Arch", "IDSel textBox1 text 101;103", "IDSel button1 click", "BOQForm Close click"));
             s.Run("GaldaFen.VALRALIN.Extr_F.BOQForm");
             Assert.Equal("Host:103, Arch:101", Ids(GaldaFen.VALRALIN.Extr_F.BOQForm.IDS));

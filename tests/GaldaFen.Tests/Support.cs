@@ -24,6 +24,10 @@ namespace GaldaFen.Tests
         /// <summary>The model as the runner prints it, less the list of transactions.</summary>
         public static string Model(this Session s) => string.Join("\n", s.Report().Split('\n').Where(l => !l.StartsWith("Transactions:")));
 
+        /// <summary>The window steps "Form control action [value]" (or "Form close"), as a model key.</summary>
+        public static string Steps(params string[] steps) => "{steps: [" + string.Join(", ", steps.Select(x => x.Split(new[] { ' ' }, 4)).Select(p =>
+            p.Length == 2 ? $"{{form: '{p[0]}', action: '{p[1]}'}}" : $"{{form: '{p[0]}', control: '{p[1]}', action: '{p[2]}'{(p.Length > 3 ? $", value: '{p[3]}'" : "")}}}")) + "]}";
+
         /// <summary>What the host's dialogs showed (TaskDialog writes to standard output) during a run.</summary>
         public static string Shown(System.Func<Autodesk.Revit.UI.Result> run, out Autodesk.Revit.UI.Result result)
         {

@@ -11,10 +11,7 @@ namespace GaldaFen.Tests
     /// <summary>Window steps written short: "form control action value", or "form close".</summary>
     internal static class ViewScript
     {
-        public static string Steps(params string[] steps) => "{steps: [" + string.Join(", ", steps.Select(x => x.Split(new[] { ' ' }, 4)).Select(p =>
-            p.Length == 2 ? $"{{form: '{p[0]}', action: '{p[1]}'}}" : $"{{form: '{p[0]}', control: '{p[1]}', action: '{p[2]}'{(p.Length > 3 ? $", value: '{p[3]}'" : "")}}}")) + "]}";
-
-        public static string PicksAndSteps(string picks, params string[] steps) => "{picks: " + picks + ", " + Steps(steps).Substring(1);
+        public static string PicksAndSteps(string picks, params string[] steps) => "{picks: " + picks + ", " + Support.Steps(steps).Substring(1);
 
         /// <summary>A point given in mm, in the stand-in's feet.</summary>
         public static XYZ Mm(double x, double y, double z) => new XYZ(x, y, z) / 304.8;
@@ -117,7 +114,7 @@ namespace GaldaFen.Tests
         [Fact]
         public void ViewerViewIn3DMakesANew3DViewBoxedAroundHostAndLinkElements()
         {
-            var s = Support.Load("view.json", ViewScript.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select New 3D", "ViewSelect button4 click" }).ToArray()));
+            var s = Support.Load("view.json", Support.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select New 3D", "ViewSelect button4 click" }).ToArray()));
             Assert.Equal(Result.Succeeded, s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"));
             var view = Assert.IsType<View3D>(s.Document.ActiveView);
             Assert.NotEqual(30, view.Id.IntegerValue);
@@ -130,7 +127,7 @@ namespace GaldaFen.Tests
         [Fact]
         public void ViewerViewIn3DWithAnActiveViewThatIsNot3DFails()
         {
-            var s = Support.Load("view.json", "{activeView: 31, " + ViewScript.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select 3D", "ViewSelect button4 click" }).ToArray()).Substring(1));
+            var s = Support.Load("view.json", "{activeView: 31, " + Support.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select 3D", "ViewSelect button4 click" }).ToArray()).Substring(1));
             var before = s.Model();
             Assert.Equal(Result.Failed, s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"));
             Assert.Equal(before, s.Model());
@@ -139,7 +136,7 @@ namespace GaldaFen.Tests
         [Fact]
         public void ViewerOpensTheChosenViewAndZoomsItToTheElements()
         {
-            var s = Support.Load("view.json", ViewScript.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select Floor Plan", "ViewSelect comboBox1 select Level 1", "ViewSelect button10 click", "ViewSelect button2 click" }).ToArray()));
+            var s = Support.Load("view.json", Support.Steps(Gather.Concat(new[] { "ViewSelect comboBox3 select Floor Plan", "ViewSelect comboBox1 select Level 1", "ViewSelect button10 click", "ViewSelect button2 click" }).ToArray()));
             Assert.Equal(Result.Succeeded, s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"));
             var model = s.Model();
             Assert.Contains("Active view: [31] \"Level 1\"", model);
@@ -151,7 +148,7 @@ namespace GaldaFen.Tests
         {
             // One ID window per document and the preview must be open for their close steps; a
             // failing step ends the run before Select.
-            var s = Support.Load("view.json", ViewScript.Steps(Gather.Concat(new[] { "ViewSelect button6 click", "ID close", "ID close", "ViewSelect button5 click", "PreV close", "ViewSelect button12 click" }).ToArray()));
+            var s = Support.Load("view.json", Support.Steps(Gather.Concat(new[] { "ViewSelect button6 click", "ID close", "ID close", "ViewSelect button5 click", "PreV close", "ViewSelect button12 click" }).ToArray()));
             Assert.Equal(Result.Succeeded, s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"));
             Assert.Contains("Selection: 103\n", s.Model());
         }
@@ -160,7 +157,7 @@ namespace GaldaFen.Tests
         public void ViewerClearEmptiesTheGatheringAndLocksWhatNeedsIt()
         {
             // Preview is locked only by the counter going back to 0: its click step must fail.
-            var s = Support.Load("view.json", ViewScript.Steps(Gather.Concat(new[] { "ViewSelect button1 click", "ViewSelect button5 click" }).ToArray()));
+            var s = Support.Load("view.json", Support.Steps(Gather.Concat(new[] { "ViewSelect button1 click", "ViewSelect button5 click" }).ToArray()));
             var shown = Support.Shown(() => s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"), out _);
             Assert.Contains("failed: button5 is disabled", shown);
             Assert.Empty(GaldaFen.CR.ZoomSelection_F.ViewSelect.IDS);
