@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
@@ -57,7 +58,8 @@ namespace RevitHost
         public string Message { get; private set; }
 
         /// <summary>
-        /// Calls GaldaFen.ToolBoxTAP.OnStartup as the host does and says in one line what came of it.
+        /// Calls OnStartup of the class that GaldaFen.addin names (GaldaFen.ToolBoxTAP), as the host
+        /// does, and says in one line what came of it.
         /// Under Mono the ribbon's icons need WPF's PresentationCore, which is missing, so no ribbon
         /// is built and the commands find no panels.
         /// </summary>
@@ -70,7 +72,11 @@ namespace RevitHost
                 {
                     // The host is a WPF program, where the pack: URI scheme of the icons is known.
                     string pack = System.IO.Packaging.PackUriHelper.UriSchemePack;
-                    IExternalApplication application = (IExternalApplication)Activator.CreateInstance(AddIn().GetType("GaldaFen.ToolBoxTAP", true));
+                    // The host starts the application class that the add-in manifest beside GaldaFen.dll names.
+                    string manifest = Path.Combine(Path.GetDirectoryName(new Uri(AddIn().CodeBase).LocalPath), "GaldaFen.addin");
+                    XElement addIn = XDocument.Load(manifest).Root.Element("AddIn");
+                    Assembly assembly = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(manifest), (string)addIn.Element("Assembly")));
+                    IExternalApplication application = (IExternalApplication)Activator.CreateInstance(assembly.GetType((string)addIn.Element("FullClassName"), true));
                     Result result = application.OnStartup(new UIControlledApplication(UIApplication));
                     line = "OnStartup: " + result + ", " + UIApplication.Panels.Count + " panel(s), " + UIApplication.Panels.Sum(p => p.Items.Count) + " button(s)";
                 }

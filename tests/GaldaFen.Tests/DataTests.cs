@@ -83,6 +83,19 @@ namespace GaldaFen.Tests
         }
 
         [Fact]
+        public void CopyParametersWithNoTargetChosenWritesNothing()
+        {
+            // Checking IP1 empties the target list; the last Set Values has no target.
+            string[] steps = Gather("101;102;103", "CopyP textBox1 text X-7", "CopyP TP1 check", "CopyP UserD1 check",
+                "CopyP PType1 click", "CopyP PType1 select Type Note", "CopyP Copy click", "CopyP IP1 check", "CopyP textBox1 text Y-8");
+            var once = Support.Load("data.json", Support.Steps(steps));
+            once.Run("GaldaFen.VALRALIN.CopyP_F.CopyP");
+            var again = Support.Load("data.json", Support.Steps(steps.Concat(new[] { "CopyP Copy click" }).ToArray()));
+            Assert.DoesNotContain("threw", Support.Shown(() => again.Run("GaldaFen.VALRALIN.CopyP_F.CopyP"), out _));
+            Assert.Equal(once.Report(), again.Report());
+        }
+
+        [Fact]
         public void RevitExcelWritesTheActiveScheduleToAnXlsx()
         {
             var s = Support.Load("data.json", "{activeView: 40, " + Support.Steps("RtoE GetD click", "RtoE TEX click", "RtoE button2 click").Substring(1));

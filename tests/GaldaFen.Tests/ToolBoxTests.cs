@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Resources;
+using System.Xml.Linq;
 using Autodesk.Revit.UI;
 using Xunit;
 
@@ -43,6 +45,11 @@ namespace GaldaFen.Tests
                 var resources = reader.Cast<DictionaryEntry>().Select(x => (string)x.Key).ToList();
                 Assert.All(icons, x => Assert.Contains(x, resources));
             }
+            // The host loads ToolBoxTAP because the manifest beside GaldaFen.dll names it.
+            var addIn = XDocument.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ToolBoxTAP).Assembly.CodeBase).LocalPath), "GaldaFen.addin")).Root.Element("AddIn");
+            Assert.Equal("GaldaFen.dll", (string)addIn.Element("Assembly"));
+            Assert.Equal(typeof(ToolBoxTAP).FullName, (string)addIn.Element("FullClassName"));
+            Assert.StartsWith("OnStartup: ", Support.Load("str.json").Startup());
         }
 
         [Fact]

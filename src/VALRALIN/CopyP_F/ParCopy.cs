@@ -4,13 +4,14 @@ using Autodesk.Revit.DB;
 namespace GaldaFen.VALRALIN.CopyP_F
 {
     /// <summary>
-    /// Never shown: building it writes the values. L1 and L2 must be set first.
+    /// Never shown: building it writes the values that the caller handed over in L1 and L2 for
+    /// this click, and clears them.
     /// </summary>
     public class ParCopy : System.Windows.Forms.Form
     {
         /// <summary>
         /// L1 is the source parameter, or null when the typed value CopyP.Val is copied. L2 is the
-        /// target parameter.
+        /// target parameter, or null when no target is chosen: then nothing is written.
         /// </summary>
         public static DataEx L1 { get; set; }
         public static DataEx L2 { get; set; }
@@ -24,20 +25,27 @@ namespace GaldaFen.VALRALIN.CopyP_F
         /// </summary>
         public ParCopy()
         {
+            DataEx From = L1, To = L2;
+            L1 = null;
+            L2 = null;
+            if (To == null)
+            {
+                return;
+            }
             using (Transaction T1 = new Transaction(CopyP.doc, "Copy Parameters"))
             {
                 T1.Start();
                 foreach (Element El in CopyP.IDS)
                 {
-                    Parameter Target = L2.GetPar(El);
+                    Parameter Target = To.GetPar(El);
                     if (Target == null)
                     {
                         continue;
                     }
                     string Value = CopyP.Val;
-                    if (L1 != null)
+                    if (From != null)
                     {
-                        Parameter Source = L1.GetPar(El);
+                        Parameter Source = From.GetPar(El);
                         if (Source == null)
                         {
                             continue;
