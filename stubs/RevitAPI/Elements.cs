@@ -64,9 +64,17 @@ namespace Autodesk.Revit.DB
         public Parameter get_Parameter(Definition definition) => Params.FirstOrDefault(p => p.Definition == definition);
         public Parameter get_Parameter(Guid guid) => Params.FirstOrDefault(p => p.IsShared && p.Guid == guid);
 
-        /// <summary>The model box in model coordinates, whatever the view; null without geometry.</summary>
+        /// <summary>
+        /// The model box in model coordinates, for no view or a view of the element's own document;
+        /// null without geometry, and null for a view of another document (a host view for a linked
+        /// element), as that view does not show the element.
+        /// </summary>
         public BoundingBoxXYZ get_BoundingBox(View view)
         {
+            if (view != null && view.Document != Document)
+            {
+                return null;
+            }
             if (Box != null)
             {
                 return Box.Copy();

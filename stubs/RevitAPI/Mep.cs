@@ -266,7 +266,8 @@ namespace Autodesk.Revit.DB
 
         /// <summary>
         /// A "Pipe Fittings" instance, PartType Union, at the two connectors' common point, joined
-        /// to both. Its type is the union the pipe type names, if any.
+        /// to both. Its type is the union the pipe type names; a pipe type that names none throws, as
+        /// the host does for a pipe type whose routing preferences hold no union.
         /// </summary>
         public FamilyInstance NewUnionFitting(Connector connector1, Connector connector2)
         {
@@ -278,12 +279,8 @@ namespace Autodesk.Revit.DB
             {
                 Category = document.GetCategory("Pipe Fittings"),
                 Location = new LocationPoint { Point = connector1.Origin },
-                TypeId = (document.GetElement(connector1.Owner.GetTypeId()) as PipeType)?.Union ?? ElementId.InvalidElementId
+                TypeId = (document.GetElement(connector1.Owner.GetTypeId()) as PipeType)?.Union ?? throw new InvalidOperationException("The pipe type's routing preferences hold no union.")
             };
-            if (union.TypeId == ElementId.InvalidElementId)
-            {
-                union.Name = "Union";
-            }
             MechanicalFitting model = new MechanicalFitting { PartType = PartType.Union, ConnectorManager = new ConnectorManager() };
             Connector[] joined = { connector1, connector2 };
             for (int i = 0; i < 2; i++)

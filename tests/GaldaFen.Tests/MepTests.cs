@@ -28,7 +28,7 @@ namespace GaldaFen.Tests
             s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo");
             var joined = s.Model();
             Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
-            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
+            Assert.Equal(Result.Cancelled, s.Run("GaldaFen.MEP.ConnectTo_F.ConnectTo"));
             Assert.Equal(joined, s.Model());
         }
 
@@ -69,8 +69,9 @@ namespace GaldaFen.Tests
         [Fact]
         public void ConnectPipesMovesTheFirstPipeOntoTheSecondAndJoinsThem()
         {
-            // The duct fitting is no pipe: the filter refuses that click.
-            var s = Support.Load("mep.json", "{picks: [{element: 105}, {element: 101, point: [3000, 0, 3000]}, {element: 102, point: [4000, 500, 3000]}]}");
+            // The duct fitting is no pipe: the filter refuses that click. Each pipe is clicked near,
+            // not on, the open end that is taken.
+            var s = Support.Load("mep.json", "{picks: [{element: 105}, {element: 101, point: [2500, 0, 3000]}, {element: 102, point: [4500, 500, 3000]}]}");
             Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.ConnectPipes_F.ConnectPipes"));
             var report = s.Report();
             Assert.Contains("curve (1000, 500, 3000) - (4000, 500, 3000)", report);
@@ -126,6 +127,22 @@ namespace GaldaFen.Tests
             var s = Support.Load("mep.json", "{picks: [{rectangle: [103]}, {element: 103}], steps: [" + SplitCopper + ", {form: 'SplitByFormmini', control: 'TBPMAX', action: 'text', value: '5000'}, {form: 'SplitByFormmini', control: 'Move', action: 'click'}, {form: 'SplitByFormmini', control: 'Close', action: 'click'}]}");
             Assert.Equal(Result.Succeeded, s.Run("GaldaFen.MEP.Split_F.SplitByFormmini"));
             Assert.Equal(new[] { 5000.0, 5000, 5000 }, s.All<Pipe>().Where(p => p.GetTypeId().IntegerValue == 22).Select(p => p.Mm("Length")));
+        }
+
+        [Fact]
+        public void SplitterChangesNothingOnEscAnEmptyLengthBoxOrAPipeTypeWithoutUnion()
+        {
+            // Esc in Split's rectangle and in Move's pick; Split with the pipe length box emptied;
+            // Split of a pipe whose type has no union, so its pieces could not be joined.
+            var s = Support.Load("mep.json", "{types: [{id: 24, class: 'PipeType', name: 'PVC', family: 'Pipe Types'}], elements: [{id: 103, category: 'Pipes', type: 24, level: 11, curve: [[0, 2000, 5000], [15000, 2000, 5000]]}], "
+                + ViewScript.PicksAndSteps("['esc', 'esc', {rectangle: [103]}, {rectangle: [103]}]", "SplitByFormmini Split click", "SplitByFormmini Move click",
+                    "SplitByFormmini TBPMAX text ", "SplitByFormmini Split click", "SplitByFormmini TBPMAX text 6000", "SplitByFormmini Split click", "SplitByFormmini Close click").Substring(1));
+            var before = s.Model();
+            var shown = Support.Shown(() => s.Run("GaldaFen.MEP.Split_F.SplitByFormmini"), out _);
+            Assert.Contains("TaskDialog \"Warning\": Please Enter Pipe and Spool Lengths", shown);
+            Assert.Single(shown.Split('\n'), l => l.Contains("threw"));
+            Assert.Contains("A window's handler threw InvalidOperationException", shown);
+            Assert.Equal(before, s.Model());
         }
 
         [Fact]

@@ -144,6 +144,17 @@ namespace GaldaFen.Tests
         }
 
         [Fact]
+        public void ViewerZoomsToTheHostBoxOfAnElementFilterSelectedInARotatedLink()
+        {
+            // The link is turned 90 degrees about its origin at x 10000: its desk (0, 0, 0)-(1000, 500, 750) lies at x 9500-10000, y 0-1000.
+            var s = Support.Load("view.json", "{links: [{id: 40, typeId: 41, origin: [10000, 0, 0], angle: 90, document: {title: 'Arch', elements: [{id: 101, category: 'Furniture', box: [[0, 0, 0], [1000, 500, 750]]}]}}], " + Support.Steps(
+                "ViewSelect button11 click", "Select comboBox1 select Arch", "Select comboBox2 select Furniture", "Select button1 click", "Select button3 click",
+                "ViewSelect comboBox3 select 3D", "ViewSelect button2 click").Substring(1));
+            Assert.Equal(Result.Succeeded, s.Run("GaldaFen.CR.ZoomSelection_F.ViewSelect"));
+            Assert.Contains("Zoom: view [30] (9500, 0, 0) - (10000, 1000, 750)", s.Model());
+        }
+
+        [Fact]
         public void ViewerShowsIdsAndPreviewThenSelectsTheHostElementsOnly()
         {
             // One ID window per document and the preview must be open for their close steps; a

@@ -31,6 +31,8 @@ namespace GaldaFen.CR.ZoomSelection_F
         private void comboBox3_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             listView1.Items.Clear();
+            // The previous document's image list is released before a new one is made.
+            listView1.LargeImageList?.Dispose();
             listView1.LargeImageList = null;
             // The selected document is matched by reference against the dictionary keys.
             KeyValuePair<Document, List<ElementType>> keyValuePair = Els.Where(x => x.Key == comboBox3.SelectedItem as Document).FirstOrDefault();

@@ -172,9 +172,10 @@ public class ViewSelect : Form, IExternalCommand
                         {
                             var element   = link.GetLinkDocument().GetElement(y);
                             var transform = link.GetTotalTransform();
-                            // The box is in the link's coordinates. The link's total transform
-                            // moves its corners into host coordinates before they are stored.
-                            var bb        = element.get_BoundingBox(doc.ActiveView);
+                            // A host view does not show a linked element, so its model box is
+                            // taken, in the link's coordinates. HostBox moves it into host
+                            // coordinates before it is stored.
+                            var bb        = HostBox(element.get_BoundingBox(null), transform);
                             var id = IDS.Select(x => x.Id.IntegerValue.ToString() +
                                                      x.Document.Title)
                                         .ToList();
@@ -182,8 +183,8 @@ public class ViewSelect : Form, IExternalCommand
                                            element.Document.Title) == -1)
                             {
                                 IDS.Add(element);
-                                Min.Add(transform.OfPoint(bb.Min));
-                                Max.Add(transform.OfPoint(bb.Max));
+                                Min.Add(bb.Min);
+                                Max.Add(bb.Max);
                                 numericUpDown1.Value++;
                             }
                         }
@@ -266,6 +267,21 @@ public class ViewSelect : Form, IExternalCommand
     }
 
     /// <summary>
+    /// The host box of a linked element's box: all eight corners are moved by the link's transform,
+    /// so that the box still bounds the element in a rotated link.
+    /// </summary>
+    private static BoundingBoxXYZ HostBox(BoundingBoxXYZ bb, Transform transform)
+    {
+        var c = new[] { bb.Min.X, bb.Max.X }.SelectMany(x => new[] { bb.Min.Y, bb.Max.Y }.SelectMany(y =>
+                    new[] { bb.Min.Z, bb.Max.Z }.Select(z => transform.OfPoint(new XYZ(x, y, z))))).ToList();
+        return new BoundingBoxXYZ
+        {
+            Min = new XYZ(c.Min(p => p.X), c.Min(p => p.Y), c.Min(p => p.Z)),
+            Max = new XYZ(c.Max(p => p.X), c.Max(p => p.Y), c.Max(p => p.Z)),
+        };
+    }
+
+    /// <summary>
     /// PIDS is grouped by document title. Elements from a linked document have their boxes
     /// transformed by the matching link instance.
     /// </summary>
@@ -301,15 +317,15 @@ public class ViewSelect : Form, IExternalCommand
                     if (link != null)
                     {
                         var transform = link.GetTotalTransform();
-                        var bb        = x.get_BoundingBox(doc.ActiveView);
+                        var bb        = HostBox(x.get_BoundingBox(null), transform);
                         var e = IDS.Select(x => x.Id.IntegerValue.ToString() +
                                                 x.Document.Title)
                                    .ToList();
                         if (e.IndexOf(x.Id.IntegerValue.ToString() + x.Document.Title) == -1)
                         {
                             IDS.Add(x);
-                            Min.Add(transform.OfPoint(bb.Min));
-                            Max.Add(transform.OfPoint(bb.Max));
+                            Min.Add(bb.Min);
+                            Max.Add(bb.Max);
                             numericUpDown1.Value++;
                         }
                     }
@@ -322,9 +338,11 @@ public class ViewSelect : Form, IExternalCommand
 
     private void numericUpDown1_ValueChanged(object sender, EventArgs e)
     {
-        // When the count falls below 1, every action is disabled and the three lists are emptied.
+        // When the count falls below 1, every action is disabled, the view type goes back to its
+        // placeholder (so choosing a type again fires its event) and the three lists are emptied.
         if (numericUpDown1.Value < 1)
         {
+            comboBox3.SelectedIndex = 0;
             button6.Enabled       = false;
             comboBox1.Enabled     = false;
             comboBox3.Enabled     = false;
@@ -546,6 +564,7 @@ public class ViewSelect : Form, IExternalCommand
                 }
                 catch (Exception ex)
                 {
+                    TaskDialog.Show("View in 3D", ex.Message);
                     r = Result.Failed;
                 }
             }

@@ -79,7 +79,7 @@ namespace GaldaFen.MEP.ConnectBy_F
                         }
                         catch (Exception)
                         {
-                            result = Result.Succeeded;
+                            result = Result.Cancelled;
                             break;
                         }
                     }
@@ -105,7 +105,7 @@ namespace GaldaFen.MEP.ConnectBy_F
                         ElementId typeId = el.GetTypeId();
 
                         // The first "Reference Level" parameter on the template is used; if there
-                        // is none, indexing throws and the outer catch reports succeeded.
+                        // is none, indexing throws and the outer catch reports cancelled.
                         ElementId level = el.GetParameters("Reference Level").ToList()[0].AsElementId();
 
 
@@ -149,7 +149,7 @@ namespace GaldaFen.MEP.ConnectBy_F
             }
             catch (Exception)
             {
-                result = Result.Succeeded;
+                result = Result.Cancelled;
             }
 
 

@@ -37,12 +37,12 @@ namespace GaldaFen.MEP.ConnectPipes_F
                         {
                             Reference pick = uidoc.Selection.PickObject(ObjectType.Element, new MEPSelectionFilter());
 
-                            // The click point must almost equal an unused end connector, or
-                            // FirstOrDefault gives null and the pick fails. From that end, the
+                            // The unused end connector nearest the click point is taken; a pipe
+                            // with no open end gives null and the pick fails. From that end, the
                             // linked MasterSurface connector is looked up again on the same pipe
                             // by its Id.
                             connectors.Add(((Pipe)doc.GetElement(pick.ElementId)).ConnectorManager.Lookup(((Pipe)doc.GetElement(pick.ElementId))
-                                    .ConnectorManager.UnusedConnectors.Cast<Connector>().Where(x => x.Origin.IsAlmostEqualTo(pick.GlobalPoint)).FirstOrDefault().AllRefs.Cast<Connector>().Where(x => x.ConnectorType == ConnectorType.MasterSurface).FirstOrDefault().Id));
+                                    .ConnectorManager.UnusedConnectors.Cast<Connector>().OrderBy(x => x.Origin.DistanceTo(pick.GlobalPoint)).FirstOrDefault().AllRefs.Cast<Connector>().Where(x => x.ConnectorType == ConnectorType.MasterSurface).FirstOrDefault().Id));
 
 
                             picks++;

@@ -83,8 +83,8 @@ namespace GaldaFen.MEP.ConnectTo_F
                         }
                         catch (Exception)
                         {
-                            // Escape during PickObject lands here and is reported as succeeded.
-                            result = Result.Succeeded;
+                            // Escape during PickObject lands here and is reported as cancelled.
+                            result = Result.Cancelled;
                             break;
                         }
                     }
@@ -149,8 +149,8 @@ namespace GaldaFen.MEP.ConnectTo_F
             }
             catch (Exception)
             {
-                // Any unhandled error, including a short pick list, is reported as succeeded.
-                result = Result.Succeeded;
+                // Any unhandled error, including a short pick list, is reported as cancelled.
+                result = Result.Cancelled;
             }
 
 

@@ -81,9 +81,9 @@ namespace GaldaFen.MEP.DisconnectFrom_F
                         }
                         catch (Exception)
                         {
-                            // Escape during PickObject lands here, so a user abort is still
-                            // reported as succeeded.
-                            result = Result.Succeeded;
+                            // Escape during PickObject lands here, so a user abort is reported
+                            // as cancelled.
+                            result = Result.Cancelled;
                             break;
                         }
                     }
@@ -134,8 +134,8 @@ namespace GaldaFen.MEP.DisconnectFrom_F
             }
             catch (Exception)
             {
-                // Any unhandled error, including a short pick list, is reported as succeeded.
-                result = Result.Succeeded;
+                // Any unhandled error, including a short pick list, is reported as cancelled.
+                result = Result.Cancelled;
             }
 
 

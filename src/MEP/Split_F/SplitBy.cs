@@ -54,8 +54,10 @@ namespace GaldaFen.MEP.Split_F
                     foreach (var f in GetConn(newEl))
                     {
                         // The two pieces meet only at the break point, so coincident connectors
-                        // show where the union goes. If creating the union fails, the pieces are
-                        // left unjoined.
+                        // show where the union goes. If creating the union fails (no union in the
+                        // pipe type's routing preferences), the failure goes on to the caller,
+                        // whose transaction rolls the split back: unjoined pieces would leave
+                        // AllEl no neighbour to walk to.
                         if (e.Origin.IsAlmostEqualTo(f.Origin))
                         {
                             try
@@ -64,7 +66,7 @@ namespace GaldaFen.MEP.Split_F
                             }
                             catch (Exception)
                             {
-
+                                throw;
                             }
                         }
                     }

@@ -69,10 +69,18 @@ namespace GaldaFen.MEP.Split_F
             r = Result.Succeeded;
             using (Transaction t = new Transaction(doc, "MoveSplit"))
             {
-                // The pick happens inside the open transaction. If it throws, disposing the
-                // uncommitted transaction rolls it back.
+                // The pick happens inside the open transaction. On Esc, leaving the block disposes
+                // the uncommitted transaction, which rolls it back.
                 t.Start();
-                Reference reference = uidoc.Selection.PickObject(ObjectType.Element, new SplitBy.PSelectionFilter(), "Pick First Pipe");
+                Reference reference;
+                try
+                {
+                    reference = uidoc.Selection.PickObject(ObjectType.Element, new SplitBy.PSelectionFilter(), "Pick First Pipe");
+                }
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                {
+                    return;
+                }
 
 
                 Element pip0 = doc.GetElement(reference.ElementId);
@@ -91,9 +99,13 @@ namespace GaldaFen.MEP.Split_F
                 ElementId ptype = pip0.GetTypeId();
 
                 string pipetype = (doc.GetElement(ptype) as ElementType).Name;
-                // An empty box makes double.Parse throw. Values are millimetres.
-                double p = double.Parse(TBPMAX.Text);
-                double s = double.Parse(TBSMAX.Text);
+                // An empty box (backspace gets through the key filter) ends the click with a
+                // warning, and the transaction rolls back. Values are millimetres.
+                if (!double.TryParse(TBPMAX.Text, out double p) || !double.TryParse(TBSMAX.Text, out double s))
+                {
+                    TaskDialog.Show("Warning", "Please Enter Pipe and Spool Lengths");
+                    return;
+                }
                 // "All Pipe Types" matches every type; otherwise the type name must match the
                 // selection exactly.
                 if ((PT.SelectedItem as string == "All Pipe Types") || (PT.SelectedItem as string) == pipetype)
@@ -121,14 +133,25 @@ namespace GaldaFen.MEP.Split_F
             using (Transaction t = new Transaction(doc, "MoveSplit"))
             {
                 t.Start();
-                var pickedEl = uidoc.Selection.PickElementsByRectangle(new SplitBy.PSelectionFilter(), "Please Select Pipe").ToList();
+                List<Element> pickedEl;
+                try
+                {
+                    pickedEl = uidoc.Selection.PickElementsByRectangle(new SplitBy.PSelectionFilter(), "Please Select Pipe").ToList();
+                }
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                {
+                    return;
+                }
                 foreach (Element e1 in pickedEl)
                 {
                     ElementId ptype = e1.GetTypeId();
                     string pipetype = (doc.GetElement(ptype) as ElementType).Name;
                     double plength = UnitUtils.ConvertFromInternalUnits(e1.LookupParameter("Length").AsDouble(), DisplayUnitType.DUT_MILLIMETERS);
-                    double p = double.Parse(TBPMAX.Text);
-                    double s = double.Parse(TBSMAX.Text);
+                    if (!double.TryParse(TBPMAX.Text, out double p) || !double.TryParse(TBSMAX.Text, out double s))
+                    {
+                        TaskDialog.Show("Warning", "Please Enter Pipe and Spool Lengths");
+                        return;
+                    }
                     if ((PT.SelectedItem as string == "All Pipe Types") || ((PT.SelectedItem as string) == pipetype))
                     {
                         // Pipes at or under the pipe length are left whole.

@@ -91,9 +91,15 @@ namespace GaldaFen.STR.JoinIntersect_F
                     TaskDialog.Show("Joints", string.Format("Number of Joints Done is {0}", J));
                 }
             }
-            catch(Exception)
+            catch(Autodesk.Revit.Exceptions.OperationCanceledException)
             {
                 res = Result.Cancelled;
+            }
+            catch(Exception ex)
+            {
+                // Any other failure is reported by the host with its message.
+                message = ex.Message;
+                res = Result.Failed;
             }
             return res;
         }
