@@ -91,6 +91,9 @@ namespace Autodesk.Revit.DB
 
         internal virtual IEnumerable<Connector> AllConnectors => Enumerable.Empty<Connector>();
 
+        /// <summary>Another object for the same element, as the host gives on each call.</summary>
+        internal Element Wrapper() => (Element)MemberwiseClone();
+
         internal IEnumerable<XYZ> Points()
         {
             if (Location is LocationPoint lp)
@@ -252,13 +255,16 @@ namespace Autodesk.Revit.DB
     {
         internal Parameter(Element element, Definition definition, ElementId id, StorageType storageType)
         {
-            Element = element;
+            owner = element;
             Definition = definition;
             Id = id;
             StorageType = storageType;
         }
 
-        public Element Element { get; }
+        private readonly Element owner;
+
+        /// <summary>A new wrapper of the element on each call, as in the host: only its Id tells it is the same.</summary>
+        public Element Element => owner.Wrapper();
         public Definition Definition { get; }
         /// <summary>Negative for built-in parameters, else the id of the (Shared)ParameterElement.</summary>
         public ElementId Id { get; }

@@ -142,8 +142,12 @@ namespace Autodesk.Revit.DB
 
         public TableData GetTableData() => new TableData(this);
 
-        /// <summary>Row 0 holds the column headings; other cells are not shown here.</summary>
-        public string GetCellText(SectionType sectionType, int row, int column) => row == 0 && column >= 0 && column < Headings.Count ? Headings[column] : "";
+        /// <summary>
+        /// The Header section's row 0 holds the title (the schedule's name, in its first cell); the
+        /// body's row 0 holds the column headings. Other cells are not shown here.
+        /// </summary>
+        public string GetCellText(SectionType sectionType, int row, int column) => row != 0 ? "" : sectionType == SectionType.Header ? (column == 0 ? Name : "")
+            : column >= 0 && column < Headings.Count ? Headings[column] : "";
 
         internal override IEnumerable<Element> Shown() => Rows.Select(Document.GetElement).Where(e => e != null);
     }
@@ -170,10 +174,17 @@ namespace Autodesk.Revit.DB
         public int NumberOfColumns => schedule.Fields.Count;
         public int NumberOfRows => section == SectionType.Body ? 1 + schedule.Rows.Count : 1;
 
-        /// <summary>The column's parameter id for a body row; -1 outside the body.</summary>
+        /// <summary>
+        /// The column's parameter id for a body row; -1 outside the body. A row or column past the
+        /// section's throws, as in the host.
+        /// </summary>
         public ElementId GetCellParamId(int row, int column)
         {
-            return section == SectionType.Body && row >= 0 && row < NumberOfRows && column >= 0 && column < NumberOfColumns ? schedule.Fields[column] : ElementId.InvalidElementId;
+            if (row < 0 || row >= NumberOfRows || column < 0 || column >= NumberOfColumns)
+            {
+                throw new ArgumentException("The given row number nRow is invalid. -or- The given column number nCol is invalid.");
+            }
+            return section == SectionType.Body ? schedule.Fields[column] : ElementId.InvalidElementId;
         }
     }
 }

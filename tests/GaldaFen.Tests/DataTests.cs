@@ -140,6 +140,37 @@ namespace GaldaFen.Tests
         }
 
         [Fact]
+        public void RevitExcelExportsOwnSharedValuesColumnsWithNoParameterTypelessElementsAndEmptySchedules()
+        {
+            // 101 carries the shared Tag itself; no row gives "Count" a parameter; 103 has no type.
+            string steps = Support.Steps("RtoE GetD click", "RtoE TEX click", "RtoE button2 click").Substring(1);
+            var s = Support.Load("data.json", "{activeView: 40, elements: [{id: 101, category: 'Walls', type: 20, params: [{name: 'Tag', value: 'T1', kind: 'shared'}]}, {id: 103, category: 'Doors'}], "
+                + "views: [{id: 40, name: 'Wall Schedule', viewType: 'Schedule', columns: ['Tag', {heading: 'Count', param: -1}], rows: [101, 103]}], " + steps);
+            Assert.DoesNotContain("threw", Support.Shown(() => s.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _));
+            Assert.Equal(new[] { new[] { "Tag", "Count" }, new[] { "T1", "" }, new[] { "", "" } }, Rows(Sch));
+            var empty = Support.Load("data.json", "{activeView: 40, views: [{id: 40, name: 'Wall Schedule', viewType: 'Schedule', columns: ['Mark'], rows: []}], " + steps);
+            Assert.DoesNotContain("threw", Support.Shown(() => empty.Run("GaldaFen.VALRALIN.RtoE_F.RtoE"), out _));
+            Assert.Equal(new[] { new[] { "Mark" } }, Rows(Sch));
+        }
+
+        [Fact]
+        public void RevitExcelClosedBeforeTheSpreadsheetProgramIgnoresItsExit()
+        {
+            var s = Support.Load("data.json", "{activeView: 40}");
+            RtoE form = null;
+            Sta(() =>
+            {
+                form = new RtoE(s.CommandData);
+                _ = form.Handle;
+                typeof(RtoE).GetMethod("GetD_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                typeof(RtoE).GetMethod("TEX_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                form.Dispose();
+            });
+            // The program exits after the window closed: its Exited comes on a worker thread.
+            form.F_Changed(null, EventArgs.Empty);
+        }
+
+        [Fact]
         public void RevitExcelLeavesGetRevitDataDisabledWhenTheActiveViewIsNoSchedule()
         {
             var s = Support.Load("data.json", Support.Steps("RtoE GetD click"));

@@ -99,8 +99,8 @@ namespace GaldaFen.VALRALIN.RtoE_F
             Head = new string[C];
             for(int i = 0; i < C; i++)
             {
-                // Column titles are taken from row 0 of the Header section.
-                Head[i] = VS.GetCellText(SectionType.Header, 0, i);
+                // Column titles are taken from row 0 of the Body section.
+                Head[i] = VS.GetCellText(SectionType.Body, 0, i);
                 int j = 0;
                 ElementId EiD = Eid(tDSD, i);
                 foreach (Element El in Els)
@@ -112,7 +112,7 @@ namespace GaldaFen.VALRALIN.RtoE_F
                         Parameter Par = El.get_Parameter((BuiltInParameter)EiD.IntegerValue);
                         if(Par == null)
                         {
-                            Par = doc.GetElement(El.GetTypeId()).get_Parameter((BuiltInParameter)EiD.IntegerValue);
+                            Par = doc.GetElement(El.GetTypeId())?.get_Parameter((BuiltInParameter)EiD.IntegerValue);
                         }
                         Arrp[j, i] = Par;
                         Arri1[j, i] = GetVal(Par);
@@ -126,7 +126,7 @@ namespace GaldaFen.VALRALIN.RtoE_F
                         Parameter Param = El.get_Parameter(Def1);
                         if(Param == null)
                         {
-                            Param = doc.GetElement(El.GetTypeId()).get_Parameter(Def1);
+                            Param = doc.GetElement(El.GetTypeId())?.get_Parameter(Def1);
                         }
                         Arrp[j, i] = Param;
                         Arri1[j, i] = GetVal(Param);
@@ -138,9 +138,9 @@ namespace GaldaFen.VALRALIN.RtoE_F
                         Parameter Param = El.get_Parameter(Paramguid);
                         // The type is also used when the parameter found belongs to a different
                         // element.
-                        if(Param == null || Param.Element != El)
+                        if(Param == null || Param.Element.Id.IntegerValue != El.Id.IntegerValue)
                         {
-                            Param = doc.GetElement(El.GetTypeId()).get_Parameter(Paramguid);
+                            Param = doc.GetElement(El.GetTypeId())?.get_Parameter(Paramguid);
                         }
                         Arrp[j, i] = Param;
                         Arri1[j, i] = GetVal(Param);
@@ -157,9 +157,9 @@ namespace GaldaFen.VALRALIN.RtoE_F
         /// </summary>
         public ElementId Eid(TableSectionData t1, int j)
         {
-            ElementId E1 = t1.GetCellParamId(1, j);
+            ElementId E1 = ElementId.InvalidElementId;
 
-            for (int I = 0; I < t1.NumberOfRows; I++)
+            for (int I = 0; I < t1.NumberOfRows - 1; I++)
             {
                 if(E1.IntegerValue == -1)
                 {
@@ -207,6 +207,7 @@ namespace GaldaFen.VALRALIN.RtoE_F
                 // The file opens in the default handler for .xlsx. When that process exits,
                 // F_Changed reads the edits back.
                 Process process = Process.Start(new ProcessStartInfo(docPath1));
+                process.SynchronizingObject = this;
                 process.EnableRaisingEvents = true;
                 process.Exited += new EventHandler(F_Changed);
             }
@@ -214,13 +215,18 @@ namespace GaldaFen.VALRALIN.RtoE_F
             {
                 TaskDialog.Show("Warning", "Please Close the File");
             }
-
+            package.Dispose();
         }
         /// <summary>
-        /// Exited is raised on a worker thread, so any control changes must go through Invoke.
+        /// Exited is raised on the form's thread through SynchronizingObject. Once the form is
+        /// closed it comes on a worker thread, and the edits are not read back.
         /// </summary>
         public void F_Changed(object sender, EventArgs e)
         {
+            if (IsDisposed)
+            {
+                return;
+            }
             string docPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             FileInfo FI = new FileInfo(docPath + "/SCH#" + doc.Title + "#" + VS.Name + "#" + ".xlsx");
             ExcelPackage package = new ExcelPackage(FI);
@@ -235,6 +241,7 @@ namespace GaldaFen.VALRALIN.RtoE_F
                     Arri2[i, j] = ws1.Cells[i + 2, j + 1].Text;
                 }
             }
+            package.Dispose();
             // The file is deleted after reading, so the next export starts from a fresh file.
             FI.Delete();
             this.Invoke(new MethodInvoker(() => TR.Enabled = true));
