@@ -170,6 +170,20 @@ namespace GaldaFen.Tests
             form.F_Changed(null, EventArgs.Empty);
         }
 
+        [Theory]
+        [InlineData("CopyP button1", "GaldaFen.VALRALIN.CopyP_F.CopyP")]
+        [InlineData("BOQForm button2", "GaldaFen.VALRALIN.Extr_F.BOQForm")]
+        public void FilterSelectTakesTheLoadedLinkWhenAnUnloadedOneComesFirstWithTheSameTitleInItsName(string select, string command)
+        {
+            // Annex's wall and door are added, then its door is removed.
+            var s = Support.Load("data.json", "{links: [{id: 50, typeId: 51, name: 'Annex old.rvt : 1', status: 'Unloaded', document: {title: 'Annex old'}}, "
+                + "{id: 60, typeId: 61, name: 'Annex.rvt : 1', document: {title: 'Annex', elements: [{id: 201, category: 'Walls'}, {id: 202, category: 'Doors'}]}}], "
+                + Support.Steps(select + " click", "Select comboBox1 select Annex", "Select comboBox2 select Walls", "Select button1 click", "Select comboBox2 select Doors", "Select button1 click",
+                    "Select button3 click", select + " click", "Select comboBox1 select Annex", "Select comboBox2 select Doors", "Select button2 click", "Select button3 click").Substring(1));
+            Assert.DoesNotContain("threw", Support.Shown(() => s.Run(command), out _));
+            Assert.Equal(new[] { 201 }, ((List<Element>)typeof(DataEx).Assembly.GetType(command).GetProperty("IDS").GetValue(null)).Select(e => e.Id.IntegerValue));
+        }
+
         [Fact]
         public void RevitExcelLeavesGetRevitDataDisabledWhenTheActiveViewIsNoSchedule()
         {

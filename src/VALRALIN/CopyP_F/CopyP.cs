@@ -148,9 +148,10 @@ namespace GaldaFen.VALRALIN.CopyP_F
                     foreach (var x in Qr)
                     {
                         // A title equal to the host title resolves in the host. Any other title
-                        // goes to the first link instance whose Name contains it. This is a
+                        // goes to the first loaded link instance whose Name contains it. This is a
                         // substring match, so "A" also matches a link named "AB". Ids for a title
-                        // with no matching link are dropped without notice.
+                        // with no matching link, or missing in its document, are dropped without
+                        // notice.
                         if(title == doc.Title)
                         {
                             var temp = doc.GetElement(x);
@@ -172,14 +173,14 @@ namespace GaldaFen.VALRALIN.CopyP_F
                         {
                             var fl1 = new FilteredElementCollector(doc);
                             var RevitLinkList1 = fl1.OfClass(typeof(RevitLinkInstance)).WhereElementIsNotElementType().ToElements().Cast<RevitLinkInstance>().ToList();
-                            var Link = RevitLinkList1.Where(l => l.Name.Contains(title)).FirstOrDefault();
+                            var Link = RevitLinkList1.Where(l => l.Name.Contains(title) && l.GetLinkDocument() != null).FirstOrDefault();
                             if (Link != null)
                             {
 
                                 var temp = Link.GetLinkDocument().GetElement(x);
                                 var stp = IDS.Select(X => X.Id.IntegerValue.ToString() + X.Document.Title).ToList();
-                                var dex = temp.Id.IntegerValue;
-                                if (stp.IndexOf(dex.ToString() + temp.Document.Title) == -1)
+                                var dex = x.IntegerValue;
+                                if (temp != null && stp.IndexOf(dex.ToString() + temp.Document.Title) == -1)
                                 {
                                     IDS.Add(temp);
                                     numericUpDown1.Value += 1;
@@ -217,14 +218,14 @@ namespace GaldaFen.VALRALIN.CopyP_F
                         {
                             var fl1 = new FilteredElementCollector(doc);
                             var RevitLinkList1 = fl1.OfClass(typeof(RevitLinkInstance)).WhereElementIsNotElementType().ToElements().Cast<RevitLinkInstance>().ToList();
-                            var Link = RevitLinkList1.Where(l => l.Name.Contains(title)).FirstOrDefault();
+                            var Link = RevitLinkList1.Where(l => l.Name.Contains(title) && l.GetLinkDocument() != null).FirstOrDefault();
                             if (Link != null)
                             {
 
                                 var temp = Link.GetLinkDocument().GetElement(x);
                                 var stp = IDS.Select(X => X.Id.IntegerValue.ToString() + X.Document.Title).ToList();
-                                var dex = temp.Id.IntegerValue;
-                                var index = stp.IndexOf(dex.ToString() + temp.Document.Title);
+                                var dex = x.IntegerValue;
+                                var index = temp == null ? -1 : stp.IndexOf(dex.ToString() + temp.Document.Title);
                                 if (index > -1)
                                 {
                                     IDS.RemoveAt(index);
@@ -756,7 +757,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
             this.PType.Location = new System.Drawing.Point(123, 86);
             this.PType.Name = "PType";
             this.PType.Size = new System.Drawing.Size(291, 21);
-            this.PType.Sorted = true;
+            this.PType.Sorted = false;
             this.PType.TabIndex = 6;
             this.PType.SelectedIndexChanged += new System.EventHandler(this.PType_SelectedIndexChanged);
             this.PType.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PType_MouseClick);
@@ -968,7 +969,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
             this.PType1.Location = new System.Drawing.Point(125, 58);
             this.PType1.Name = "PType1";
             this.PType1.Size = new System.Drawing.Size(295, 21);
-            this.PType1.Sorted = true;
+            this.PType1.Sorted = false;
             this.PType1.TabIndex = 32;
             this.PType1.SelectedIndexChanged += new System.EventHandler(this.PType1_SelectedIndexChanged);
             this.PType1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PType1_MouseClick);

@@ -152,7 +152,7 @@ namespace GaldaFen.VALRALIN.Extr_F
                     foreach (ElementId el in Ids)
                     {
                         // The key is a document title. It names the host when it equals doc.Title;
-                        // otherwise the first link instance whose name contains it is used.
+                        // otherwise the first loaded link instance whose name contains it is used.
                         if (title == doc.Title)
                         {
                             Element vEL = doc.GetElement(el);
@@ -176,14 +176,14 @@ namespace GaldaFen.VALRALIN.Extr_F
                             IList<Element> col = LinkDocs.OfClass(typeof(RevitLinkInstance)).WhereElementIsNotElementType().ToElements();
                             List<RevitLinkInstance> listOfRvtLinks = col.Cast<RevitLinkInstance>().ToList();
                             // Only the first matching link is used. A title with no matching link
-                            // drops its IDs without any message.
-                            RevitLinkInstance linkDoc = listOfRvtLinks.Where(x => x.Name.Contains(title)).FirstOrDefault();
+                            // drops its IDs without any message, as does an ID missing in it.
+                            RevitLinkInstance linkDoc = listOfRvtLinks.Where(x => x.Name.Contains(title) && x.GetLinkDocument() != null).FirstOrDefault();
                             if(linkDoc != null)
                             {
                                 Element vEL = linkDoc.GetLinkDocument().GetElement(el);
                                 List<string> iDSs = IDS.Select(x => x.Id.IntegerValue.ToString() + x.Document.Title).ToList();
-                                int Uid = vEL.Id.IntegerValue;
-                                if (iDSs.IndexOf(Uid.ToString() + vEL.Document.Title) == -1)
+                                int Uid = el.IntegerValue;
+                                if (vEL != null && iDSs.IndexOf(Uid.ToString() + vEL.Document.Title) == -1)
                                 {
                                     IDS.Add(vEL);
                                     numericUpDown1.Value += 1;
@@ -223,13 +223,13 @@ namespace GaldaFen.VALRALIN.Extr_F
                             FilteredElementCollector LinkDocs = new FilteredElementCollector(doc);
                             IList<Element> col = LinkDocs.OfClass(typeof(RevitLinkInstance)).WhereElementIsNotElementType().ToElements();
                             List<RevitLinkInstance> listOfRvtLinks = col.Cast<RevitLinkInstance>().ToList();
-                            RevitLinkInstance linkDoc = listOfRvtLinks.Where(x => x.Name.Contains(title)).FirstOrDefault();
+                            RevitLinkInstance linkDoc = listOfRvtLinks.Where(x => x.Name.Contains(title) && x.GetLinkDocument() != null).FirstOrDefault();
                             if (linkDoc != null)
                             {
                                 Element vEL = linkDoc.GetLinkDocument().GetElement(el);
                                 List<string> iDSs = IDS.Select(x => x.Id.IntegerValue.ToString() + x.Document.Title).ToList();
-                                int Uid = vEL.Id.IntegerValue;
-                                int indx = iDSs.IndexOf(Uid.ToString() + vEL.Document.Title);
+                                int Uid = el.IntegerValue;
+                                int indx = vEL == null ? -1 : iDSs.IndexOf(Uid.ToString() + vEL.Document.Title);
                                 if (indx > -1)
                                 {
                                     IDS.RemoveAt(indx);
@@ -610,7 +610,7 @@ namespace GaldaFen.VALRALIN.Extr_F
             this.PType.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
             this.PType.Name = "PType";
             this.PType.Size = new System.Drawing.Size(233, 21);
-            this.PType.Sorted = true;
+            this.PType.Sorted = false;
             this.PType.TabIndex = 8;
             // 
             // IP
