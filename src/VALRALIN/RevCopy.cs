@@ -12,7 +12,8 @@ namespace GaldaFen.VALRALIN
         /// <summary>
         /// dataListOut is emptied, then gets one DataEx per parameter name and kind found on the
         /// elements of ids (kinds 1 to 3) and on their types (kinds 4 to 6). A type shared by
-        /// several elements is read once, so it gives one entry in NParameterL.
+        /// several elements is read once, so it gives one entry in NParameterL. The entries are in
+        /// name order, as the parameter lists show them: a list with a DataSource cannot sort itself.
         /// </summary>
         public RevCopy(List<Element> ids, List<DataEx> dataListOut)
         {
@@ -32,6 +33,7 @@ namespace GaldaFen.VALRALIN
             {
                 Gather(T, 3, Found, dataListOut);
             }
+            dataListOut.Sort((a, b) => string.Compare(a.SetName, b.SetName));
         }
 
         /// <summary>

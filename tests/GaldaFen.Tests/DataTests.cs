@@ -173,11 +173,12 @@ namespace GaldaFen.Tests
         [Theory]
         [InlineData("CopyP button1", "GaldaFen.VALRALIN.CopyP_F.CopyP")]
         [InlineData("BOQForm button2", "GaldaFen.VALRALIN.Extr_F.BOQForm")]
+        [InlineData("ViewSelect button11", "GaldaFen.CR.ZoomSelection_F.ViewSelect")]
         public void FilterSelectTakesTheLoadedLinkWhenAnUnloadedOneComesFirstWithTheSameTitleInItsName(string select, string command)
         {
             // Annex's wall and door are added, then its door is removed.
             var s = Support.Load("data.json", "{links: [{id: 50, typeId: 51, name: 'Annex old.rvt : 1', status: 'Unloaded', document: {title: 'Annex old'}}, "
-                + "{id: 60, typeId: 61, name: 'Annex.rvt : 1', document: {title: 'Annex', elements: [{id: 201, category: 'Walls'}, {id: 202, category: 'Doors'}]}}], "
+                + "{id: 60, typeId: 61, name: 'Annex.rvt : 1', document: {title: 'Annex', elements: [{id: 201, category: 'Walls', point: [0, 0, 0]}, {id: 202, category: 'Doors', point: [0, 0, 0]}]}}], "
                 + Support.Steps(select + " click", "Select comboBox1 select Annex", "Select comboBox2 select Walls", "Select button1 click", "Select comboBox2 select Doors", "Select button1 click",
                     "Select button3 click", select + " click", "Select comboBox1 select Annex", "Select comboBox2 select Doors", "Select button2 click", "Select button3 click").Substring(1));
             Assert.DoesNotContain("threw", Support.Shown(() => s.Run(command), out _));

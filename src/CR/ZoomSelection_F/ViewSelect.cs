@@ -140,7 +140,7 @@ public class ViewSelect : Form, IExternalCommand
                 foreach (var y in ids)
                 {
                     // A key equal to the host title means host elements. Any other key selects the
-                    // first link instance whose name contains that key.
+                    // first loaded link instance whose name contains that key.
                     if (title == doc.Title)
                     {
                         var systemElement = doc.GetElement(y);
@@ -167,7 +167,7 @@ public class ViewSelect : Form, IExternalCommand
                         var link = linColl.OfClass(typeof(RevitLinkInstance))
                                           .WhereElementIsNotElementType().ToElements()
                                           .Cast<RevitLinkInstance>().ToList().Where(x =>
-                                               x.Name.Contains(title)).FirstOrDefault();
+                                               x.Name.Contains(title) && x.GetLinkDocument() != null).FirstOrDefault();
                         if (link != null)
                         {
                             var element   = link.GetLinkDocument().GetElement(y);
@@ -225,7 +225,7 @@ public class ViewSelect : Form, IExternalCommand
                         var link = linColl.OfClass(typeof(RevitLinkInstance))
                                           .WhereElementIsNotElementType().ToElements()
                                           .Cast<RevitLinkInstance>().ToList().Where(x =>
-                                               x.Name.Contains(title)).FirstOrDefault();
+                                               x.Name.Contains(title) && x.GetLinkDocument() != null).FirstOrDefault();
                         if (link != null)
                         {
                             var element = link.GetLinkDocument().GetElement(y);
@@ -313,7 +313,7 @@ public class ViewSelect : Form, IExternalCommand
                     var link = linColl.OfClass(typeof(RevitLinkInstance))
                                       .WhereElementIsNotElementType().ToElements()
                                       .Cast<RevitLinkInstance>().ToList().Where(x =>
-                                           x.Name.Contains(title)).FirstOrDefault();
+                                           x.Name.Contains(title) && x.GetLinkDocument() != null).FirstOrDefault();
                     if (link != null)
                     {
                         var transform = link.GetTotalTransform();
