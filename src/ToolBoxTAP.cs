@@ -65,12 +65,12 @@ namespace GaldaFen
             ribbonPanel.AddSeparator();
             #endregion
             #region MatchCurve
-            PushButtonData Cntp_Butonn = new PushButtonData("Match Curve Level", "Match\nCurve", thisAssemblyPath, typeof(MEP.MatchCurve_F.MatchCurve).FullName)
+            PushButtonData MC_Buton = new PushButtonData("Match Curve Level", "Match\nCurve", thisAssemblyPath, typeof(MEP.MatchCurve_F.MatchCurve).FullName)
             {
                 ToolTip = "Select Source Curve then the Curves to be matched then press Esc"
             };
-            Cntp_Butonn.LargeImage = new BitmapImage(new Uri("pack://application:,,,/GaldaFen;component/MEP/MatchCurve_F/icon.png"));
-            ribbonPanel.AddItem(Cntp_Butonn);
+            MC_Buton.LargeImage = new BitmapImage(new Uri("pack://application:,,,/GaldaFen;component/MEP/MatchCurve_F/icon.png"));
+            ribbonPanel.AddItem(MC_Buton);
             ribbonPanel.AddSeparator();
             #endregion
             #region ASHRAE
@@ -164,7 +164,7 @@ namespace GaldaFen
             ribbonPanel.AddSeparator();
             #endregion
             #region Created By
-            // Runs the ID command from GaldaFen.cs, which only shows the author dialog.
+            // Runs the ID command from ID.cs, which only shows the author dialog.
             PushButtonData CrtId = new PushButtonData("Created By", "Created\nBy", thisAssemblyPath, typeof(ID).FullName)
             {
                 ToolTip = "Created By"
