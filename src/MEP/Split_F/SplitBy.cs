@@ -60,14 +60,7 @@ namespace GaldaFen.MEP.Split_F
                         // AllEl no neighbour to walk to.
                         if (e.Origin.IsAlmostEqualTo(f.Origin))
                         {
-                            try
-                            {
-                                int fft = doc.Create.NewUnionFitting(e, f).Id.IntegerValue;
-                            }
-                            catch (Exception)
-                            {
-                                throw;
-                            }
+                            doc.Create.NewUnionFitting(e, f);
                         }
                     }
                 }
@@ -81,7 +74,7 @@ namespace GaldaFen.MEP.Split_F
                 }
                 // This runs once per recursion level, after the deeper calls return, and each time
                 // it walks the run from el.
-                MoveUNM(doc, AllEl(new List<Element> { el }), pipe, spool);
+                MoveUnions(doc, AllEl(new List<Element> { el }), pipe, spool);
             }
         }
 
@@ -122,8 +115,7 @@ namespace GaldaFen.MEP.Split_F
         /// </summary>
         public static string Parttype(Element el)
         {
-            string str = ((el as FamilyInstance).MEPModel as MechanicalFitting).PartType.ToString();
-            return str;
+            return ((el as FamilyInstance).MEPModel as MechanicalFitting).PartType.ToString();
         }
 
 
@@ -136,7 +128,7 @@ namespace GaldaFen.MEP.Split_F
         /// union. For example, ends (0,0,0) and (10,0,0) with the union at the second give (1,0,0).
         /// With several unions, the last one found decides.
         /// </summary>
-        public static XYZ Vic(Element el)
+        public static XYZ UnionDirection(Element el)
         {
             XYZ p1 = (el.Location as LocationCurve).Curve.GetEndPoint(0);
             XYZ p2 = (el.Location as LocationCurve).Curve.GetEndPoint(1);
@@ -170,7 +162,7 @@ namespace GaldaFen.MEP.Split_F
         /// Only pipes and union fittings reached through round connectors count as neighbours, so
         /// AllEl never walks past any other fitting.
         /// </summary>
-        public static List<Element> NexE(Element el)
+        public static List<Element> Neighbours(Element el)
         {
             List<Element> lis = new List<Element>();
             foreach (var item in GetConn(el))
@@ -200,19 +192,19 @@ namespace GaldaFen.MEP.Split_F
         /// </summary>
         public static List<Element> AllEl(List<Element> els)
         {
-            foreach (Element item in NexE(els.Last()))
+            foreach (Element item in Neighbours(els.Last()))
             {
                 if (!els.Select(e => e.Id).ToList().Contains(item.Id))
                 {
                     els.Add(item);
                 }
             }
-            if (els.Last().Category.Name == "Pipes" && NexE(els.Last()).Count == 1 && els.Last().Id != els.First().Id)
+            if (els.Last().Category.Name == "Pipes" && Neighbours(els.Last()).Count == 1 && els.Last().Id != els.First().Id)
             {
                 return els;
             }
             else
-                if (els.Last().Category.Name != "Pipes" && NexE(els.Last()).Count == 1 && els.Last().Id != els.First().Id)
+                if (els.Last().Category.Name != "Pipes" && Neighbours(els.Last()).Count == 1 && els.Last().Id != els.First().Id)
             {
                 els.Remove(els.Last());
                 return els;
@@ -222,13 +214,13 @@ namespace GaldaFen.MEP.Split_F
         }
 
 
-        public static void MoveUNM(Document doc, List<Element> els, double pipe, double spool)
+        public static void MoveUnions(Document doc, List<Element> els, double pipe, double spool)
         {
             // pips[i] is paired with fit[i], the union after it, so els must be in AllEl order
             // with one fitting between each pair of pipes.
             List<Element> pips = els.Where(e => e.Category.Name == "Pipes").ToList();
             List<Element> fit = els.Where(e => e.Category.Name != "Pipes").ToList();
-            XYZ vect = Vic(pips[0]);
+            XYZ vect = UnionDirection(pips[0]);
             foreach (var item in pips)
             {
                 double pipelength = item.LookupParameter("Length").AsDouble();
@@ -270,7 +262,7 @@ namespace GaldaFen.MEP.Split_F
                 }
             }
         }
-        public static void DelUNM(Document doc, List<Element> els, double spool)
+        public static void DeleteUnions(Document doc, List<Element> els, double spool)
         {
             List<Element> fit = els.Where(e => e.Category.Name != "Pipes").ToList();
             List<int> delet = new List<int>();
@@ -278,12 +270,13 @@ namespace GaldaFen.MEP.Split_F
             {
                 // Lengths are rounded to whole millimetres here, so a 299.6 mm neighbour matches
                 // spool 300.
-                if (NexE(item).Any(p => Math.Round(UnitUtils.ConvertFromInternalUnits(p.LookupParameter("Length").AsDouble(), DisplayUnitType.DUT_MILLIMETERS)) == spool))
+                if (Neighbours(item).Any(p => Math.Round(UnitUtils.ConvertFromInternalUnits(p.LookupParameter("Length").AsDouble(), DisplayUnitType.DUT_MILLIMETERS)) == spool))
                 {
                     delet.Add(item.Id.IntegerValue);
                 }
             }
-            // All ids are collected before any deletion, so every NexE check sees the whole run.
+            // All ids are collected before any deletion, so every Neighbours check sees the whole
+            // run.
             // Deleted fittings stay in els.
             foreach (var item in delet)
             {

@@ -87,7 +87,7 @@ namespace GaldaFen.MEP.Split_F
 
                 // The picked pipe must be an end of a split run, with exactly one neighbour, so
                 // AllEl walks in one direction.
-                if (SplitBy.NexE(pip0).Count != 1)
+                if (SplitBy.Neighbours(pip0).Count != 1)
                 {
                     TaskDialog.Show("Warning", "Select First Pipe of Splitted Pipes Sequence");
                     t.Commit();
@@ -110,12 +110,12 @@ namespace GaldaFen.MEP.Split_F
                 // selection exactly.
                 if ((PT.SelectedItem as string == "All Pipe Types") || (PT.SelectedItem as string) == pipetype)
                 {
-                    SplitBy.MoveUNM(doc, els, p, s);
+                    SplitBy.MoveUnions(doc, els, p, s);
                     if (Modify.Checked)
                     {
                         // Deleting fittings leaves els stale, so the run is collected again from
                         // pip0 before its last pipe is cut again.
-                        SplitBy.DelUNM(doc, els, s);
+                        SplitBy.DeleteUnions(doc, els, s);
                         List<Element> els0 = SplitBy.AllEl(new List<Element> { pip0 });
                         Element pip1 = els0.Where(ex => ex.Category.Name == "Pipes").Last();
                         SplitBy.CutCurves(doc, pip1, p, s);
