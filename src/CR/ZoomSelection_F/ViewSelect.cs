@@ -204,7 +204,6 @@ public class ViewSelect : Form, IExternalCommand
                     if (title == doc.Title)
                     {
                         var systemElement = doc.GetElement(y);
-                        var bb            = systemElement.get_BoundingBox(doc.ActiveView);
                         var e = IDS.Select(x => x.Id.IntegerValue.ToString() + x.Document.Title)
                                    .ToList();
                         // The position found in IDS is also used for Min and Max, which keeps the
@@ -229,9 +228,6 @@ public class ViewSelect : Form, IExternalCommand
                         if (link != null)
                         {
                             var element = link.GetLinkDocument().GetElement(y);
-                            var transform = link
-                               .GetTotalTransform();
-                            var bb = element.get_BoundingBox(doc.ActiveView);
                             var id = IDS.Select(x => x.Id.IntegerValue.ToString() +
                                                      x.Document.Title)
                                         .ToList();
@@ -404,7 +400,7 @@ public class ViewSelect : Form, IExternalCommand
                 }
                 views.Add(ii);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }

@@ -69,7 +69,7 @@ namespace GaldaFen.MEP.ConnectPipes_F
                         XYZ t = p2 - p1;
 
                         // The owner of the first connector is the element that gets moved.
-                        Element el = doc.GetElement(((MEPCurve)connectors[0].Owner).Id);
+                        Element el = doc.GetElement(connectors[0].Owner.Id);
 
                         using (Transaction trans = new Transaction(doc, "Connect To"))
                         {

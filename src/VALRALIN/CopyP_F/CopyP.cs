@@ -70,7 +70,7 @@ namespace GaldaFen.VALRALIN.CopyP_F
                     }
 
                 }
-                catch (Exception e) { }
+                catch (Exception) { }
                 
             }
 
@@ -611,8 +611,6 @@ namespace GaldaFen.VALRALIN.CopyP_F
                 {
                     if (title == doc.Title)
                     {
-                        var f1 = x.get_BoundingBox(doc.ActiveView);
-
                         if (IDS.Select(X => X.Id.IntegerValue.ToString()+ X.Document.Title).ToList().IndexOf(x.Id.IntegerValue.ToString()+ x.Document.Title) == -1)
                         {
                             IDS.Add(x);
@@ -626,9 +624,6 @@ namespace GaldaFen.VALRALIN.CopyP_F
                         var Link = RevitLinkList1.Where(l => l.Name.Contains(title)).FirstOrDefault();
                         if (Link != null)
                         {
-                            var ta = Link.GetTotalTransform();
-                            var f1 = x.get_BoundingBox(doc.ActiveView);
-
                             if (IDS.Select(X => X.Id.IntegerValue.ToString()+ X.Document.Title).ToList().IndexOf(x.Id.IntegerValue.ToString()+ x.Document.Title) == -1)
                             {
                                 IDS.Add(x);

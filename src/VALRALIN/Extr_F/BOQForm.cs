@@ -492,7 +492,6 @@ namespace GaldaFen.VALRALIN.Extr_F
                 {
                     if (title == doc.Title)
                     {
-                        el.get_BoundingBox(doc.ActiveView);
                         List<string> iDSs = IDS.Select(x => x.Id.IntegerValue.ToString() + x.Document.Title).ToList();
                         int Uid = el.Id.IntegerValue;
                         if (iDSs.IndexOf(Uid.ToString() + el.Document.Title) == -1)
@@ -509,8 +508,6 @@ namespace GaldaFen.VALRALIN.Extr_F
                         RevitLinkInstance linkDoc = listOfRvtLinks.Where(x => x.Name.Contains(title)).FirstOrDefault();
                         if (linkDoc != null)
                         {
-                            linkDoc.GetTotalTransform();
-                            el.get_BoundingBox(doc.ActiveView);
                             List<string> iDSs = IDS.Select(x => x.Id.IntegerValue.ToString() + x.Document.Title).ToList();
                             int Uid = el.Id.IntegerValue;
                             if (iDSs.IndexOf(Uid.ToString() + el.Document.Title) == -1)
