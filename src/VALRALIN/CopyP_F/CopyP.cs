@@ -143,9 +143,9 @@ namespace GaldaFen.VALRALIN.CopyP_F
                
                 foreach (var q in Filtered)
                 {
-                    var Qr = q.Value.Split(';').ToList().Select(x => Int32.Parse(x)).ToList().Select(x => new ElementId(x)).ToList();
+                    var ids = q.Value.Split(';').ToList().Select(x => Int32.Parse(x)).ToList().Select(x => new ElementId(x)).ToList();
                     var title = q.Key;
-                    foreach (var x in Qr)
+                    foreach (var x in ids)
                     {
                         // A title equal to the host title resolves in the host. Any other title
                         // goes to the first loaded link instance whose Name contains it. This is a
@@ -194,9 +194,9 @@ namespace GaldaFen.VALRALIN.CopyP_F
             {
                 foreach (var q in Out)
                 {
-                    var Qr = q.Value.Split(';').ToList().Select(x => Int32.Parse(x)).ToList().Select(x => new ElementId(x)).ToList();
+                    var ids = q.Value.Split(';').ToList().Select(x => Int32.Parse(x)).ToList().Select(x => new ElementId(x)).ToList();
                     var title = q.Key;
-                    foreach (var x in Qr)
+                    foreach (var x in ids)
                     {
                         if (title == doc.Title)
                         {

@@ -95,9 +95,9 @@ namespace GaldaFen.VALRALIN.Extr_F
             // ToolBox panels stay disabled until Application.Run returns, which happens once the
             // form passed to the ApplicationContext closes.
             commandData.Application.GetRibbonPanels("ToolBox").ForEach(x => x.Enabled = false);
-            System.Windows.Forms.ApplicationContext wpf = new ApplicationContext(new GaldaFen.VALRALIN.Extr_F.BOQForm(commandData));
-            System.Windows.Forms.Application.Run(wpf);
-            wpf.ExitThread();
+            System.Windows.Forms.ApplicationContext context = new ApplicationContext(new GaldaFen.VALRALIN.Extr_F.BOQForm(commandData));
+            System.Windows.Forms.Application.Run(context);
+            context.ExitThread();
             commandData.Application.GetRibbonPanels("ToolBox").ForEach(x => x.Enabled = true);
             return r;
         }
